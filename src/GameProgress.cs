@@ -19,6 +19,15 @@ public class ChallengeModeData : GeneralModeData
     internal List<BlockInformationChallengeMode> PreviousBlocks = new List<BlockInformationChallengeMode>();
 }
 [Serializable]
+public class ClassicModeData : GeneralModeData
+{
+    internal int DestroyedLayersAmount;
+    internal float MoveBlockTime;
+    internal bool TimerPopUpClosed;
+    internal List<BlockInformationClassicMode> CurrentBlocks = new List<BlockInformationClassicMode>();
+    internal List<BlockInformationClassicMode> PreviousBlocks = new List<BlockInformationClassicMode>();
+}
+[Serializable]
 public class GeneralModeData {
     //Score system
     internal float Score;

@@ -21,3 +21,5 @@ public class Watermark : MonoBehaviour
         image.enabled = false;
     }
 }
+
+namespace Watermarks { } //named by GameManager's `using Watermarks;`; Watermark itself stays global

@@ -236,7 +236,7 @@ namespace Blocks
             {
                 // A material instance is made per part, so tinting one part does not change the
                 // shared material.
-                bp.PaintBlockPart(GMI.GetMaterialInstance(GMI.GetMaterial(Color, transparent: true)));
+                bp.PaintBlockPart(GMI.GetMaterialInstance(GMI.GetMaterial(Color)));
             }
         }
 

@@ -3515,7 +3515,7 @@ namespace GameControl
             {
                 GameValues.SetClassicTemporaryBestScore(Score);
                 
-                MenuScripts.GameOverManager.GoToMainMenu(isNextLevel: false);
+                MenuScripts.GameOverManager.GoToMainMenu(fromMiddleOfTheGame: false);
             }
 
             ResetLostCount();

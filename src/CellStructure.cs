@@ -1,0 +1,14 @@
+using Blocks;
+
+/// <summary>
+/// One cell of the field (GameManager.FieldArr). A floor hole has no cell at all: its entry stays null.
+/// </summary>
+public class CellStructure
+{
+    public BlockPart OneHalv; //the cube standing in this cell, null when the cell is empty
+
+    public BlockPart GetCell()
+    {
+        return OneHalv;
+    }
+}

@@ -142,7 +142,7 @@ namespace Network
                 return;
             }
 
-            NPBinding.GameServices.ReportScoreWithID("YOUR_HIGH_SCORE_LEADERBOARD_ID", scoreToReport, (success, error) => { });
+            NPBinding.GameServices.ReportScoreWithID(Instance.ClassicModeLeaderboardId, scoreToReport, (success, error) => { });
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace Network
                 return;
             }
 
-            NPBinding.GameServices.ReportScoreWithID("YOUR_HIGHEST_LEVEL_LEADERBOARD_ID", highestLevelCompleted, (success, error) => { });
+            NPBinding.GameServices.ReportScoreWithID(Instance.ChallengeModeLeaderboardId, highestLevelCompleted, (success, error) => { });
         }
 
         /// <summary>

@@ -36,6 +36,7 @@ namespace GameControl
             if (!GameValues.PlayerSignedIn && NPBinding.GameServices.LocalUser.IsAuthenticated)
             {
                 GameValues.PlayerSignedIn = true;
+                CheckUser();
                 StartCoroutine(GameValues.Instance.SyncCoroutine());
             }
 

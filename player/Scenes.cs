@@ -150,8 +150,8 @@ namespace Player
             Btn("RateGame", s, "Rate the game", On(url, "OpenUrlWithDependencyByPlatform"));
             Btn("CloseSettings", s, "Close", On(menu, "OnSettingsBtn", false));
 
-            // The game sells no ads removal; the button opens the credits store.
-            Set(menu, "removeAdsButton", Btn("RemoveAds", c, "Remove ads", On(menu, "OnGetCreditsBtn")).gameObject);
+            // The game sells no ads removal: the button has no handler in the code.
+            Set(menu, "removeAdsButton", Btn("RemoveAds", c, "Remove ads").gameObject);
             Fill(menu);
         }
 

@@ -63,6 +63,8 @@ namespace MenuScripts
 
         private void Start()
         {
+            // A level left from its pause menu keeps timeScale 0; the menu runs in normal time.
+            Time.timeScale = 1;
             AudioPlayer.Instance.SetAudioListenerMute(GameValues.Mute);
             RefreshMuteIcon();
             _menuMusic = AudioPlayer.Instance.PlayBGSound_MainMenu();

@@ -41,7 +41,10 @@ namespace Network
             yield return Wait.HalfSecond;
 
             if (Instance != null)
+            {
                 Destroy(gameObject);
+                yield break;
+            }
 
             DontDestroyOnLoad(gameObject);
 

@@ -33,10 +33,12 @@ namespace GameControl
         {
             yield return new WaitForSeconds(2.5f);
 
+            if (NPBinding.GameServices.LocalUser.IsAuthenticated)
+                CheckUser();
+
             if (!GameValues.PlayerSignedIn && NPBinding.GameServices.LocalUser.IsAuthenticated)
             {
                 GameValues.PlayerSignedIn = true;
-                CheckUser();
                 StartCoroutine(GameValues.Instance.SyncCoroutine());
             }
 

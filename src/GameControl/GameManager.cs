@@ -931,6 +931,8 @@ namespace GameControl
                 }
                 
                 ReskinBackgroundInChapter();
+                // The tutorial stops the fall in this shared config; a new game falls again.
+                LevelConfig.isCanMove = true;
                 
                 LevelNumber.text = LevelConfig.LevelNumber.ToString();
 

@@ -16,7 +16,7 @@ namespace GameControl
         /// If a different player identifier is stored than the one signed in now, the saved
         /// progress belongs to someone else and is wiped before the new identifier is recorded.
         /// </summary>
-        static void CheckUser()
+        internal static void CheckUser()
         {
             if (PlayerPrefs.HasKey("player_signed_name") &&
                 PlayerPrefs.GetString("player_signed_name") != NPBinding.GameServices.LocalUser.Identifier)
@@ -32,9 +32,6 @@ namespace GameControl
         IEnumerator CheckCoroutine()
         {
             yield return new WaitForSeconds(2.5f);
-
-            if (NPBinding.GameServices.LocalUser.IsAuthenticated)
-                CheckUser();
 
             if (!GameValues.PlayerSignedIn && NPBinding.GameServices.LocalUser.IsAuthenticated)
             {

@@ -92,6 +92,8 @@ namespace Network
 							onSuccenLoginAction();
 						}
 
+						SaveProtector.CheckUser();
+
 						GameValues.PlayerSignedIn = true;
 
 						Instance.InitDone = true;

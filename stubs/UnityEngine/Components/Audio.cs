@@ -31,7 +31,9 @@ namespace UnityEngine
         private float _endTime;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
+        private float _volume = 1f;
+        /// <summary>Clamped to 0..1, as Unity does.</summary>
+        public float volume { get => _volume; set => _volume = Mathf.Clamp01(value); }
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }

@@ -34,7 +34,7 @@ namespace Player
         }
 
         public const string Help =
-            "commands: tap <button> | down <object> | up <object> | press <object> | slider <value> | swipe <dx> <dy> | back | wait <seconds> | show | seed <n> | quit";
+            "commands: tap <button> | down <object> | up <object> | press <object> | slider <value> | swipe <dx> <dy> | back | suspend | resume | wait <seconds> | show | seed <n> | quit";
 
         /// <summary>Runs one command line; false when the player should stop (quit, or the game quit).</summary>
         public static bool Execute(string line, TextWriter output)
@@ -58,6 +58,8 @@ namespace Player
                 case "slider": MoveSlider(args, output); break;
                 case "swipe": Swipe(args, output); break;
                 case "back": EngineHost.PressKey(KeyCode.Escape); Frame(); break;
+                case "suspend": EngineHost.SendApplicationPause(true); Frame(); break;   // the app goes to the background
+                case "resume": EngineHost.SendApplicationPause(false); Frame(); break;   // and comes back
                 case "wait":
                     if (args.Length == 1 && float.TryParse(args[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
                         for (int i = Math.Max(1, (int)Math.Round(seconds / Step)); i > 0; i--) Frame();

@@ -1,7 +1,6 @@
 // Stand-in for DOTween's tween classes (Tween, Tweener, TweenerCore, Sequence) and the option/delegate
 // types their signatures name. Timing: see TweenRunner.cs.
 using System.Collections.Generic;
-using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using UnityEngine;
 
@@ -9,7 +8,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad }
+    public enum Ease { Linear, InQuad, OutQuad, InOutQuad }
 
     public enum LoopType { Restart, Yoyo }
 

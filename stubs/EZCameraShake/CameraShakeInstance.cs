@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace EZCameraShake
 {
-    public enum CameraShakeState { FadingIn, FadingOut, Sustained, Inactive }
+    public enum CameraShakeState { FadingIn, FadingOut, Inactive }
 
     public class CameraShakeInstance
     {

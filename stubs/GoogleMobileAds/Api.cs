@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
-    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+    public enum AdPosition { Top }
 
     public class AdSize
     {
@@ -24,13 +24,10 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class BannerView
@@ -70,8 +67,6 @@ namespace GoogleMobileAds.Api
             Debug.Log("[Ads] interstitial loading");
             Later.Run(() => { loaded = true; Later.Raise(OnAdLoaded, this, EventArgs.Empty); });
         }
-
-        public bool IsLoaded() => loaded;
 
         public void Show()
         {
@@ -114,7 +109,7 @@ namespace GoogleMobileAds.Api
             Later.Run(() =>
             {
                 Debug.Log("[Ads] rewarded video watched");
-                Later.Raise(OnAdRewarded, this, new Reward { Type = "credits", Amount = 1 });
+                Later.Raise(OnAdRewarded, this, new Reward());
                 Debug.Log("[Ads] rewarded video closed");
                 Later.Raise(OnAdClosed, this, EventArgs.Empty);
             });

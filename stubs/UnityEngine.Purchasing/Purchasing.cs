@@ -14,14 +14,10 @@ namespace UnityEngine.Purchasing
         public static bool Pays;
     }
 
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum ProductType { Consumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
 
     public interface IStoreListener
     {
@@ -37,12 +33,10 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
     }
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : class;
     }
 
     public class StandardPurchasingModule : IPurchasingModule
@@ -58,29 +52,23 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        public ProductDefinition(string id) { this.id = id; }
         public string id { get; }
-        public string storeSpecificId => id;
-        public ProductType type { get; }
     }
 
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+        public ProductMetadata(string currencyCode, decimal localizedPrice)
         {
-            localizedPriceString = priceString; localizedTitle = title; localizedDescription = description;
             isoCurrencyCode = currencyCode; this.localizedPrice = localizedPrice;
         }
-        public string localizedPriceString { get; }
-        public string localizedTitle { get; }
-        public string localizedDescription { get; }
         public string isoCurrencyCode { get; }
         public decimal localizedPrice { get; }
     }
@@ -91,7 +79,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public bool availableToPurchase => true;
-        public bool hasReceipt { get; internal set; }
     }
 
     public class ProductCollection
@@ -134,17 +121,12 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get; }
 
-        public T GetExtension<T>() where T : class => null;
-
         internal static ProductMetadata Price(ProductDefinition d)
         {
             var digits = new string(d.id.Where(char.IsDigit).ToArray());
             decimal price = digits == "180" ? 1.99m : digits == "600" ? 4.99m : 0.99m;
-            return new ProductMetadata("$" + price.ToString(System.Globalization.CultureInfo.InvariantCulture),
-                (digits.Length > 0 ? digits + " credits" : d.id), "", "USD", price);
+            return new ProductMetadata("USD", price);
         }
-
-        public void InitiatePurchase(string productId) => InitiatePurchase(products.WithID(productId));
 
         public void InitiatePurchase(Product product)
         {
@@ -160,7 +142,6 @@ namespace UnityEngine.Purchasing
                 else if (pays)
                 {
                     Debug.Log("[Store] paid " + product.definition.id);
-                    if (product.definition.type != ProductType.Consumable) product.hasReceipt = true;
                     listener.ProcessPurchase(new PurchaseEventArgs(product));
                 }
                 else

@@ -17,7 +17,6 @@ namespace UnityEngine
             get => m_GameObject is null ? base.name : m_GameObject.name;
             set { if (m_GameObject is null) base.name = value; else m_GameObject.name = value; }
         }
-        public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
         public bool CompareTag(string t) => m_GameObject.tag == t;
 
         internal void ResetForClone(GameObject go)
@@ -27,12 +26,10 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -59,27 +56,12 @@ namespace UnityEngine
         const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
         /// <summary>Runs the first step now; then each frame as its yields allow (see EngineHost.Step).</summary>
-        public Coroutine StartCoroutine(IEnumerator routine) => CoroutineRunner.Start(this, routine, null);
-
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = FindMethod(GetType(), methodName);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
-                return null;
-            }
-            if (!gameObject.activeInHierarchy) return CoroutineRunner.Start(this, null, methodName); // logs the error
-            object[] args = m.GetParameters().Length == 0 ? null : new[] { value };
-            return CoroutineRunner.Start(this, (IEnumerator)m.Invoke(this, args), methodName);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => CoroutineRunner.Start(this, routine);
 
         public void StopCoroutine(Coroutine routine) => CoroutineRunner.Stop(routine);
         public void StopCoroutine(IEnumerator routine) => CoroutineRunner.StopWhere(c => ReferenceEquals(c.m_Owner, this) && c.m_Root == routine);
-        /// <summary>Stops only coroutines started by name (as Unity does).</summary>
-        public void StopCoroutine(string methodName) => CoroutineRunner.StopWhere(c => ReferenceEquals(c.m_Owner, this) && c.m_Method == methodName);
+        /// <summary>Stops only coroutines started by name (as Unity does): none are here.</summary>
+        public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() => CoroutineRunner.StopWhere(c => ReferenceEquals(c.m_Owner, this));
 
         /// <summary>Calls the (possibly private) parameterless method after time seconds of scaled time.</summary>
@@ -91,11 +73,8 @@ namespace UnityEngine
                 Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called.");
                 return;
             }
-            EngineHost.AddInvoke(this, methodName, m, time);
+            EngineHost.AddInvoke(this, m, time);
         }
-
-        public void CancelInvoke() => EngineHost.CancelInvokes(this, null);
-        public void CancelInvoke(string methodName) => EngineHost.CancelInvokes(this, methodName);
 
         static MethodInfo FindMethod(Type type, string name)
         {

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Root;
-        internal string m_Method;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal object m_Wait;              // what the coroutine is waiting on
@@ -84,7 +83,6 @@ namespace UnityEngine
         public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0.9f;
         public event Action<AsyncOperation> completed;
 
         internal void Complete()
@@ -98,7 +96,7 @@ namespace UnityEngine
     {
         internal static readonly List<Coroutine> s_Running = new List<Coroutine>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (owner.m_Destroyed || owner.m_GameObject.m_IsAsset || !owner.m_GameObject.activeInHierarchy)
             {
@@ -110,7 +108,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started: routine is null");
                 return null;
             }
-            var co = new Coroutine { m_Owner = owner, m_Root = routine, m_Method = method };
+            var co = new Coroutine { m_Owner = owner, m_Root = routine };
             co.m_Stack.Push(routine);
             s_Running.Add(co);
             Advance(co);

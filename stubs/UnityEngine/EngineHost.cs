@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         /// <summary>Where Debug.Log goes.</summary>
         public static Action<string> LogSink = Console.WriteLine;
-        /// <summary>Makes the argument of OnPointerDown/Up/Click (set by the UI stand-in).</summary>
+        /// <summary>Makes the argument of OnPointerDown/Up (set by the UI stand-in).</summary>
         public static Func<object> PointerEventFactory;
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -109,11 +109,6 @@ namespace UnityEngine
                 s_Objects.RemoveAll(g => g.m_Destroyed);
                 s_Scripted.RemoveAll(c => c.m_Destroyed);
             }
-        }
-
-        public static void Run(float seconds, float step = 1f / 30f)
-        {
-            for (double t = 0; t < seconds - 1e-6; t += step) Step(step);
         }
 
         /// <summary>Destroys everything (scene, DontDestroyOnLoad, assets); keeps the registered scenes;
@@ -279,14 +274,11 @@ namespace UnityEngine
             s_NeedsCompact = true;
         }
 
-        static readonly List<(MonoBehaviour owner, string name, MethodInfo method, double due)> s_Invokes =
-            new List<(MonoBehaviour, string, MethodInfo, double)>();
+        static readonly List<(MonoBehaviour owner, MethodInfo method, double due)> s_Invokes =
+            new List<(MonoBehaviour, MethodInfo, double)>();
 
-        internal static void AddInvoke(MonoBehaviour owner, string name, MethodInfo m, float t) =>
-            s_Invokes.Add((owner, name, m, Time.s_Time + Math.Max(0f, t)));
-
-        internal static void CancelInvokes(MonoBehaviour owner, string name) =>
-            s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
+        internal static void AddInvoke(MonoBehaviour owner, MethodInfo m, float t) =>
+            s_Invokes.Add((owner, m, Time.s_Time + Math.Max(0f, t)));
 
         static void RunInvokes()
         {
@@ -309,7 +301,6 @@ namespace UnityEngine
         /// such a handler), as the input module does. False if go is inactive or nothing handled it.</summary>
         public static bool PointerDown(GameObject go) => Pointer(go, m => m.PointerDown);
         public static bool PointerUp(GameObject go) => Pointer(go, m => m.PointerUp);
-        public static bool PointerClick(GameObject go) => Pointer(go, m => m.PointerClick);
 
         static bool Pointer(GameObject go, Func<Messages, MethodInfo> pick)
         {
@@ -329,18 +320,16 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>OnApplicationPause(paused) on every awake behaviour of an active scene object.</summary>
-        public static void SendApplicationPause(bool paused) => Broadcast(m => m.OnApplicationPause, paused);
-
-        /// <summary>OnApplicationFocus(focused) on every awake behaviour of an active scene object.</summary>
-        public static void SendApplicationFocus(bool focused) => Broadcast(m => m.OnApplicationFocus, focused);
-
-        static void Broadcast(Func<Messages, MethodInfo> pick, bool value)
+        /// <summary>The app leaves (paused, unfocused) or comes back: OnApplicationPause and OnApplicationFocus
+        /// on every awake behaviour of an active scene object.</summary>
+        public static void SendApplicationPause(bool paused)
         {
             foreach (Component c in s_Scripted.ToArray())
             {
-                MethodInfo m = pick(Msgs(c.GetType()));
-                if (m != null && Live(c) && c.m_Awoken && c.m_GameObject.activeInHierarchy) Call(c, m, value);
+                Messages m = Msgs(c.GetType());
+                if (!Live(c) || !c.m_Awoken || !c.m_GameObject.activeInHierarchy) continue;
+                if (m.OnApplicationPause != null) Call(c, m.OnApplicationPause, paused);
+                if (m.OnApplicationFocus != null) Call(c, m.OnApplicationFocus, !paused);
             }
         }
         #endregion
@@ -349,7 +338,7 @@ namespace UnityEngine
         sealed class Messages
         {
             public MethodInfo Awake, OnEnable, OnDisable, Start, Update, OnDestroy, OnApplicationPause, OnApplicationFocus;
-            public MethodInfo PointerDown, PointerUp, PointerClick;
+            public MethodInfo PointerDown, PointerUp;
             public bool Any;
         }
 
@@ -367,7 +356,6 @@ namespace UnityEngine
                 OnApplicationFocus = Find(type, "OnApplicationFocus", typeof(bool)),
                 PointerDown = Find(type, "OnPointerDown", typeof(object)),
                 PointerUp = Find(type, "OnPointerUp", typeof(object)),
-                PointerClick = Find(type, "OnPointerClick", typeof(object)),
             };
             m.Any = m.Awake != null || m.OnEnable != null || m.OnDisable != null || m.Start != null || m.Update != null
                     || m.OnDestroy != null || m.OnApplicationPause != null || m.OnApplicationFocus != null;

@@ -16,10 +16,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool live)
         {
@@ -34,7 +30,6 @@ namespace UnityEngine
         public Transform transform => m_Transform;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) => tag == t;
 
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy =>

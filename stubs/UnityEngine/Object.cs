@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -16,7 +15,6 @@ namespace UnityEngine
         string m_Name = "";
 
         public virtual string name { get => m_Name; set => m_Name = value; }
-        public int GetInstanceID() => m_InstanceID;
         public override string ToString() => $"{name} ({GetType().FullName})";
 
         static bool IsNull(Object o) => o is null || o.m_Destroyed;
@@ -35,11 +33,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             EngineHost.QueueDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj)) EngineHost.DestroyNow(obj);
         }
 
         /// <summary>Keeps the root of the object's hierarchy across scene loads.</summary>
@@ -65,17 +58,12 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>(false).FirstOrDefault();
         #endregion
 
         #region Instantiate
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, default, default);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, default, default);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Clone(original, null, true, position, rotation);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             (T)Clone(original, parent, true, position, rotation);

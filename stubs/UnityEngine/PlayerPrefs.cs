@@ -17,12 +17,9 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => s_Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => s_Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
-        public static void DeleteKey(string key) { if (s_Values.Remove(key)) Save(); }
         public static void DeleteAll() { s_Values.Clear(); Save(); }
 
         static void Set(string key, object value)

@@ -11,9 +11,7 @@ namespace UnityEngine
         internal static double s_Time, s_Unscaled;
         static float s_TimeScale = 1f;
 
-        public static float time => (float)s_Time;
         public static float deltaTime { get; private set; }
-        public static float unscaledTime => (float)s_Unscaled;
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => (float)s_Unscaled;
         public static int frameCount { get; private set; }
@@ -37,7 +35,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
@@ -45,16 +43,9 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow
-    }
+    public enum KeyCode { Escape = 27 }
 
     /// <summary>Touch and key input of the current frame (what EngineHost fed before the Step).</summary>
     public static class Input
@@ -66,7 +57,6 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => s_Touches[index];
         /// <summary>A pressed key is down and up within the same frame.</summary>
         public static bool GetKeyUp(KeyCode key) => s_Keys.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key);
 
         internal static void Feed(KeyCode key) => s_FedKeys.Add(key);
         internal static void Feed(Touch[] touches) => s_FedTouches = touches ?? new Touch[0];
@@ -86,11 +76,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16
-    }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -105,7 +91,6 @@ namespace UnityEngine
         }
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
@@ -121,13 +106,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => EngineHost.LogSink?.Invoke(Text(message));
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Log("Warning: " + Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Log("Error: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Log("Exception: " + exception);
 

@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; }
         public string name { get; }
         internal Scene(int buildIndex, string name) { this.buildIndex = buildIndex; this.name = name; }
-        public bool IsValid() => buildIndex >= 0;
         public override string ToString() => $"{name} ({buildIndex})";
     }
 
@@ -32,8 +31,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(EngineHost.SceneIndex(sceneName));
-
         internal static void RaiseUnloaded(Scene scene) => sceneUnloaded?.Invoke(scene);
     }
 }
@@ -42,7 +39,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>Listeners run in the order added. [Serializable] so Instantiate copies it and re-points
     /// listeners whose target lies inside the cloned hierarchy.</summary>
@@ -51,19 +47,7 @@ namespace UnityEngine.Events
     {
         List<UnityAction> m_Listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_Listeners.Add(call);
-        public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
-        public void RemoveAllListeners() => m_Listeners.Clear();
         public void Invoke() { foreach (UnityAction a in m_Listeners.ToArray()) a(); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0>
-    {
-        List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
-        public void RemoveAllListeners() => m_Listeners.Clear();
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in m_Listeners.ToArray()) a(arg0); }
     }
 }
 
@@ -72,8 +56,7 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public string oldName { get; }
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }
 

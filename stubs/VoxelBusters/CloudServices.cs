@@ -15,7 +15,7 @@ namespace VoxelBusters.NativePlugins
     public delegate void KeyValueStoreDidSynchronise(bool _success);
     public delegate void KeyValueStoreDidChangeExternally(eCloudDataStoreValueChangeReason _reason, string[] _changedKeys);
 
-    public enum eCloudDataStoreValueChangeReason { SERVER_CHANGE, INITIAL_SYNC_CHANGE, QUOTA_VIOLATION_CHANGE, STORE_ACCOUNT_CHANGE }
+    public enum eCloudDataStoreValueChangeReason { SERVER_CHANGE, INITIAL_SYNC_CHANGE }
 
     public class CloudServices
     {

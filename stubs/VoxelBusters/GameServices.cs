@@ -14,7 +14,7 @@ namespace VoxelBusters.NativePlugins
     public delegate void ReportScoreCompletion(bool _success, string _error);
     public delegate void GameServiceViewClosed(string _error);
 
-    public enum eLeaderboardTimeScope { TODAY, WEEK, ALL_TIME }
+    public enum eLeaderboardTimeScope { ALL_TIME }
 
     public abstract class User
     {

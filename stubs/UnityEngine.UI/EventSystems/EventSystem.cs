@@ -16,7 +16,7 @@ namespace UnityEngine.EventSystems
         private static EventSystem s_current;
         private static EventSystem s_hidden;
 
-        // Lets EngineHost.PointerDown/Up/Click pass a PointerEventData to the handlers it finds.
+        // Lets EngineHost.PointerDown/Up pass a PointerEventData to the handlers it finds.
 #pragma warning disable CA2255 // a library module initializer is intended here
         [ModuleInitializer]
         internal static void RegisterPointerEventFactory()

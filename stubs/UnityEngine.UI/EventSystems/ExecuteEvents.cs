@@ -9,10 +9,6 @@ namespace UnityEngine.EventSystems
 
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } =
             (h, e) => h.OnPointerClick((PointerEventData)e);
-        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } =
-            (h, e) => h.OnPointerDown((PointerEventData)e);
-        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } =
-            (h, e) => h.OnPointerUp((PointerEventData)e);
 
         /// <summary>Calls functor on every component of target implementing T (skipping disabled
         /// Behaviours; nothing when target is inactive). True if any was called.</summary>

@@ -41,7 +41,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Value;
 
         public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
-        public float minValue { get => m_MinValue; set { m_MinValue = value; this.value = m_Value; } }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; this.value = m_Value; } }
         /// <summary>Clamped to minValue..maxValue.</summary>
         public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); }

@@ -17,11 +17,5 @@ namespace UnityEngine.UI
             });
             return fired;
         }
-
-        public static bool PointerDown(GameObject go) =>
-            ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
-
-        public static bool PointerUp(GameObject go) =>
-            ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler);
     }
 }

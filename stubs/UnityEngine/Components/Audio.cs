@@ -8,12 +8,11 @@ namespace UnityEngine
         private AudioClip() { }
 
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency > 0 ? samples / (float)frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 
         /// <summary>Stand-in helper: a clip of the given length in seconds.</summary>
         public static AudioClip Create(string name, float lengthSeconds) =>
@@ -51,13 +50,10 @@ namespace UnityEngine
             float p = Math.Abs(pitch);
             _endTime = Time.realtimeSinceStartup + Math.Max(0f, delay) + (p > 0f ? clip.length / p : float.PositiveInfinity);
         }
-
-        public void Stop() => _playing = false;
     }
 
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

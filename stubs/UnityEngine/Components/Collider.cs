@@ -9,7 +9,5 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 size { get; set; } = Vector3.one;
-        public Vector3 center { get; set; } = Vector3.zero;
     }
 }

@@ -37,11 +37,8 @@ namespace UnityEngine
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Vector2 mainTextureOffset { get => Get("_MainTex_Offset", Vector2.zero); set => Set("_MainTex_Offset", value); }
-        public Vector2 mainTextureScale { get => Get("_MainTex_Scale", Vector2.one); set => Set("_MainTex_Scale", value); }
 
-        public bool HasProperty(string name) => _properties.ContainsKey(name);
         public void SetFloat(string name, float value) => Set(name, value);
-        public float GetFloat(string name) => Get(name, 0f);
         public void SetColor(string name, Color value) => Set(name, value);
         public Color GetColor(string name) => Get(name, new Color(0f, 0f, 0f, 0f));
 

@@ -14,27 +14,15 @@ namespace UnityEngine
             ["SimpleBlock"] = 8, ["Floor"] = 9, ["ChooseBlockMenu"] = 10,
         };
 
-        public int value { get; set; }
-
         public static int NameToLayer(string layerName) =>
             layerName != null && Layers.TryGetValue(layerName, out int layer) ? layer : -1;
-
-        public static string LayerToName(int layer)
-        {
-            foreach (var pair in Layers) if (pair.Value == layer) return pair.Key;
-            return "";
-        }
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
     }
 
-    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+    public enum PrimitiveType { Cube = 3 }
 
     public sealed class RenderSettings
     {
         public static Color fogColor { get; set; } = Color.gray;
-        public static bool fog { get; set; }
     }
 
     public sealed class QualitySettings

@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 420f;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
     }
 }

@@ -120,15 +120,7 @@ namespace Player
             GameObject videoPanel = Go("WatchVideoPanel", credits.transform);
             Add<VideoAdPanel>(videoPanel);
             Btn("WatchVideo", videoPanel.transform, "Watch a video (+5)", On(ads, "ShowRewardedUnityAd"));
-            Button daily = Btn("DailyReward", credits.transform, null, On(ads, "ShowRewardedUnityAdDaily"));
-            DailyRewardButton dailyReward = Add<DailyRewardButton>(daily.gameObject);
-            Set(dailyReward, "_dailyText", Text("DailyText", daily.transform, "Daily reward +25"));
-            Set(dailyReward, "_dailyRewardText", Text("DailyRewardText", daily.transform));
-            Set(dailyReward, "_videoIcon", Img("VideoIcon", daily.transform));
-            Set(dailyReward, "_initialDailyTextColor", Color.white);
-            Set(dailyReward, "_initialRedeemTextColor", Color.yellow);
-            Set(dailyReward, "_initialVideoIconColor", Color.white);
-            Fill(dailyReward);
+            DailyRewardBtn(Btn("DailyReward", credits.transform, null, On(ads, "ShowRewardedUnityAdDaily")));
             foreach (int n in new[] { 60, 180, 600 })
                 Btn("Buy" + n + "Credits", credits.transform, "Buy " + n + " credits", On(purchaser, "Buy" + n + "creditsConsumable"));
             Btn("CloseCredits", credits.transform, "Close", On(menu, "OnGetCreditsBtn"));
@@ -460,6 +452,19 @@ namespace Player
 
         static RectTransform Rect(this Component c) => (RectTransform)c.transform;
 
+        /// <summary>Puts the game's DailyRewardButton (the once-a-day rule and its "(Redeemed)" text) on a button.</summary>
+        static void DailyRewardBtn(Button daily)
+        {
+            DailyRewardButton dailyReward = Add<DailyRewardButton>(daily.gameObject);
+            Set(dailyReward, "_dailyText", Text("DailyText", daily.transform, "Daily reward +25"));
+            Set(dailyReward, "_dailyRewardText", Text("DailyRewardText", daily.transform));
+            Set(dailyReward, "_videoIcon", Img("VideoIcon", daily.transform));
+            Set(dailyReward, "_initialDailyTextColor", Color.white);
+            Set(dailyReward, "_initialRedeemTextColor", Color.yellow);
+            Set(dailyReward, "_initialVideoIconColor", Color.white);
+            Fill(dailyReward);
+        }
+
         static TickerManager Ticker(string name, Transform parent, bool afterGameOver)
         {
             GameObject go = Go(name, parent);
@@ -547,7 +552,7 @@ namespace Player
             Btn("GoToMainMenu", n, "Main menu", On(gom, "GoToMainMenuBtn"));
             Btn("GameOverLeaderboard", n, "Leaderboard", On(gom, "OnLeaderboardPress"));
             Btn("GameOverCredits", n, "Credits", On(gom, "ToggleCreditsPanel"));
-            Btn("GameOverDailyReward", n, "Daily reward", On(gom, "ShowDailyRewardAdBtn"));
+            DailyRewardBtn(Btn("GameOverDailyReward", n, null, On(gom, "ShowDailyRewardAdBtn")));
             Btn("GameOverWatchVideo", n, "Watch a video (+5)", On(gom, "OnWatchRewardedAdBtn"));
 
             GameObject store = Go("GameOverCreditsStore", r);

@@ -177,12 +177,14 @@ namespace Tests
             NoTutorials();
             Config(1, c => c.MaxCountOfBlocks = 1);
             Start();
+            Do("tap GetCredits", "tap DailyReward", "wait 0.2", "tap CloseVideoRewardPopup");
             string screen = Do("tap Level1", "tap SpawnBlock1", "tap Drop", "wait 2", "show");
             Assert.Contains("text GameOverTitle: Game over", screen);
+            Assert.Contains("button GameOverDailyReward (off): Daily reward +25 | (Redeemed)", screen);
             Assert.Contains("button PayToContinue: Continue | (5 Credits)", screen);
             screen = Do("tap PayToContinue", "wait 3", "show");
             Assert.DoesNotContain("GameOverTitle", screen);
-            Assert.Contains("text Credits: 5", screen);
+            Assert.Contains("text Credits: 30", screen);
             Assert.Contains("text BlocksLeft: 10", screen);
             Assert.Contains("button SpawnBlock1: ", screen);
         }

@@ -78,7 +78,7 @@ namespace Tests
         [Fact] // 6
         public void SignInSyncsCloudProgressAndSignOutWipesIt()
         {
-            File.WriteAllText(Path.Combine(Dir, "cloud.json"), "{\"purchased_credits_count\":100,\"challenge_levels_complete_amount\":3}");
+            File.WriteAllText(Path.Combine(Dir, "cloud-player-1.json"), "{\"purchased_credits_count\":100,\"challenge_levels_complete_amount\":3}");
             Start();
             Wait(3);
             Assert.Equal("110", Text("CreditBalance"));

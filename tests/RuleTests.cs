@@ -166,7 +166,7 @@ namespace Tests
         public void SignInMergesCloudAndLocalValues(string key, int local, string cloud, int merged)
         {
             if (local >= 0) Pref(key, local);
-            File.WriteAllText(Path.Combine(Dir, "cloud.json"), "{\"" + key + "\":" + cloud + "}");
+            File.WriteAllText(Path.Combine(Dir, "cloud-player-1.json"), "{\"" + key + "\":" + cloud + "}");
             Start();
             Wait(2);
             Assert.Equal(merged, PlayerPrefs.GetInt(key));
@@ -174,14 +174,23 @@ namespace Tests
         }
 
         [Fact]
-        public void SigningInWithAnotherAccountWipesTheProgress()
+        public void SigningInWithAnotherAccountWipesTheProgressAndBringsBackOnlyItsOwn()
         {
-            PlayerPrefs.SetString("player_signed_name", "someone-else");
-            Pref("purchased_credits_count", 50);
+            StandIns.Settings.UserId = "alice";
+            Start();
+            Do("wait 1", "tap GetCredits", "tap WatchVideo", "wait 1");
+            Assert.Equal("15", Text("CreditBalance"));
+            Quit();
+            StandIns.Settings.UserId = "bob";
             Start();
             Wait(3);
             Assert.Equal(0, PlayerPrefs.GetInt("purchased_credits_count"));
-            Assert.Equal("player-1", PlayerPrefs.GetString("player_signed_name"));
+            Assert.Equal("bob", PlayerPrefs.GetString("player_signed_name"));
+            Quit();
+            StandIns.Settings.UserId = "alice";
+            Start();
+            Wait(3);
+            Assert.Equal(5, PlayerPrefs.GetInt("purchased_credits_count"));
         }
 
         [Theory]

@@ -1,7 +1,7 @@
-// Stand-in for VoxelBusters CloudServices: the cloud key-value store is the JSON file
-// <StandIns.Settings.DataFolder>/cloud.json (an object of key -> number/bool/string). Set* writes through
-// to the file; Synchronise answers on a later frame, first reporting keys that someone else changed in the
-// file (KeyValueStoreDidChangeExternallyEvent, SERVER_CHANGE), then KeyValueStoreDidSynchroniseEvent.
+// Stand-in for VoxelBusters CloudServices: the cloud key-value store of the account (StandIns.Settings.UserId) is
+// the JSON file <StandIns.Settings.DataFolder>/cloud-<UserId>.json (an object of key -> number/bool/string).
+// Set* writes through to the file; Synchronise answers on a later frame, first reporting keys that someone else
+// changed in the file (KeyValueStoreDidChangeExternallyEvent, SERVER_CHANGE), then KeyValueStoreDidSynchroniseEvent.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -27,7 +27,7 @@ namespace VoxelBusters.NativePlugins
         string lastText;      // file content this process last loaded or wrote
         readonly HashSet<string> externallyChanged = new HashSet<string>();
 
-        static string FilePath => Path.Combine(Settings.DataFolder, "cloud.json");
+        static string FilePath => Path.Combine(Settings.DataFolder, "cloud-" + Settings.UserId + ".json");
 
         static string ReadFile(string file) => File.Exists(file) ? File.ReadAllText(file) : null;
 
@@ -42,7 +42,7 @@ namespace VoxelBusters.NativePlugins
             externallyChanged.Clear();
         }
 
-        /// <summary>Loads on first use, or when the data folder changed (a fresh test folder starts clean).</summary>
+        /// <summary>Loads on first use, or when the data folder or the account changed (a fresh test folder starts clean).</summary>
         void EnsureLoaded()
         {
             if (path != FilePath) Initialise();

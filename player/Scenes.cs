@@ -142,8 +142,7 @@ namespace Player
             Btn("RateGame", s, "Rate the game", On(url, "OpenUrlWithDependencyByPlatform"));
             Btn("CloseSettings", s, "Close", On(menu, "OnSettingsBtn", false));
 
-            // The game sells no ads removal: the button has no handler in the code.
-            Set(menu, "removeAdsButton", Btn("RemoveAds", c, "Remove ads").gameObject);
+            Set(menu, "removeAdsButton", Btn("RemoveAds", c, "Remove ads", On(purchaser, "BuyRemoveAdsNonConsumable")).gameObject);
             Fill(menu);
         }
 

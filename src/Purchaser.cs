@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 
 /// <summary>
-/// In-app store for the credit packs, on Unity IAP. Kept across scenes, so the pause menu and the
+/// In-app store for the credit packs and the ads removal, on Unity IAP. Kept across scenes, so the pause menu and the
 /// game-over screen reach it too.
 /// </summary>
 public class Purchaser : MonoBehaviour, IStoreListener
@@ -18,6 +18,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
     public const string k60creditsConsumable = "credits_60";
     public const string k180creditsConsumable = "credits_180";
     public const string k600creditsConsumable = "credits_600";
+    public const string kRemoveAdsNonConsumable = "remove_ads";
 
     /// <summary>
     /// Store metadata (prices) by product id, filled once the store is initialised.
@@ -54,6 +55,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
         builder.AddProduct(k60creditsConsumable, ProductType.Consumable);
         builder.AddProduct(k180creditsConsumable, ProductType.Consumable);
         builder.AddProduct(k600creditsConsumable, ProductType.Consumable);
+        builder.AddProduct(kRemoveAdsNonConsumable, ProductType.NonConsumable);
         UnityPurchasing.Initialize(this, builder);
     }
 
@@ -74,6 +76,11 @@ public class Purchaser : MonoBehaviour, IStoreListener
     public void Buy600creditsConsumable()
     {
         BuyProductID(k600creditsConsumable);
+    }
+
+    public void BuyRemoveAdsNonConsumable()
+    {
+        BuyProductID(kRemoveAdsNonConsumable);
     }
 
     private void BuyProductID(string productId)
@@ -124,6 +131,9 @@ public class Purchaser : MonoBehaviour, IStoreListener
                 break;
             case k600creditsConsumable:
                 GameValues.AddCredits(600);
+                break;
+            case kRemoveAdsNonConsumable:
+                GameValues.SetAdsRemoved();
                 break;
             default:
                 Debug.Log("Purchaser: unknown product " + args.purchasedProduct.definition.id);

@@ -139,6 +139,21 @@ namespace Tests
         }
 
         [Fact]
+        public void PaidAdsRemovalHidesItsButtonAndTheDailyRewardPaysWithoutAVideo()
+        {
+            Start();
+            StoreStandIn.Pays = true;
+            Do("wait 0.1", "tap RemoveAds");
+            StoreStandIn.Pays = false;
+            Wait(0.2f);
+            Assert.DoesNotContain("button RemoveAds", Screen());
+            Assert.Equal(1, PlayerPrefs.GetInt("ads_removed"));
+            string screen = Do("tap GetCredits", "tap DailyReward", "wait 0.2", "show");
+            Assert.Equal("35", Text("CreditBalance"));
+            Assert.DoesNotContain("AdRewardText", screen);
+        }
+
+        [Fact]
         public void ContinuingCostsDoubleAfterEachLossAndNeedsTheCredits()
         {
             Config(5, c => c.TimeForGameOver = 1);

@@ -14,7 +14,7 @@ namespace UnityEngine.Purchasing
         public static bool Pays;
     }
 
-    public enum ProductType { Consumable }
+    public enum ProductType { Consumable, NonConsumable }
     public enum PurchaseProcessingResult { Complete }
     public enum InitializationFailureReason { }
     public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }

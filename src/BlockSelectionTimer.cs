@@ -47,6 +47,7 @@ public class BlockSelectionTimer : MonoBehaviour
     {
         if ( timer_cor != null )
             StopCoroutine( timer_cor );
+        timer_cor = null;
     }
 
     private IEnumerator Timer( float selectionTime, System.Action onFinished )

@@ -96,7 +96,7 @@ public class GameProgress : MonoBehaviour {
             var bf = new BinaryFormatter();
             // Only loading sets the binder, since writing cannot bring in foreign types.
             bf.Binder = new SaveDataBinder();
-            var file = File.Open(Application.persistentDataPath
+            using var file = File.Open(Application.persistentDataPath
                                  + "/"
                                  + GameValues.Instance.SavedFileNameClassicMode, FileMode.Open);
             SaveDataClassicMode = (ClassicModeData)bf.Deserialize(file);
@@ -115,7 +115,7 @@ public class GameProgress : MonoBehaviour {
         if (GameValues.Instance.HasSavedGameChallengeMode) {
             var bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
-            var file = File.Open(Application.persistentDataPath
+            using var file = File.Open(Application.persistentDataPath
                                  + "/"
                                  + GameValues.Instance.SavedFileNameChallengeMode, FileMode.Open);
             SaveDataChallengeMode = (ChallengeModeData)bf.Deserialize(file);

@@ -41,7 +41,7 @@ public class TextMeshProTag : ISerializationCallbackReceiver
 
 	public string WrapInTag(string text)
 	{
-		// Example: white at size 100 gives <color=#ffffff><size=%100>text</size></color>.
-		return string.Format("<color={0}><size={1}>{2}</size></color>", Helpful.HexConverter(Color), "%" + Size, text);
+		// Example: white at size 100 gives <color=#ffffff><size=100%>text</size></color>.
+		return string.Format("<color={0}><size={1}>{2}</size></color>", Helpful.HexConverter(Color), Size + "%", text);
 	}
 }

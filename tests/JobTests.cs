@@ -50,6 +50,7 @@ namespace Tests
             Assert.Contains("text LevelNumber: 1", screen);
             Assert.Contains("text BlocksLeft: 10", screen);
             Assert.Contains("button LevelObjective: level 1 | Score 10000 points with 10 blocks", screen);
+            Assert.Contains("<size=100%>", EngineHost.SceneObjects.Single(g => g.name == "ObjectiveText").GetComponent<TMPro.TMP_Text>().text);
             Assert.Contains("lives 3", screen);
         }
 
@@ -120,15 +121,18 @@ namespace Tests
         }
 
         [Theory] // 9
-        [InlineData(0, 1)]
-        [InlineData(5, 5)]   // replaying an earlier level adds nothing
-        public void ReachingTheScoreOpensTheNextLevel(int completedBefore, int completedAfter)
+        [InlineData(0, 1, true)]
+        [InlineData(5, 5, true)]   // replaying an earlier level adds nothing
+        [InlineData(0, 1, false)]  // no transition material: the screen shows at once
+        public void ReachingTheScoreOpensTheNextLevel(int completedBefore, int completedAfter, bool transition)
         {
             NoTutorials();
             Pref("challenge_levels_complete_amount", completedBefore);
             Config(1, c => c.ScoreToNextLevel = 100);
             Start();
-            Do("tap Level1", "tap SpawnBlock1", "tap Drop", "wait 4");
+            Do("tap Level1");
+            if (!transition) Gm._Materials.NextLevelAnim = null;
+            Do("tap SpawnBlock1", "tap Drop", "wait 4");
             Assert.Contains("text NextLevelText: Level complete!", Screen());
             Assert.Equal(completedAfter, PlayerPrefs.GetInt("challenge_levels_complete_amount"));
             Do("tap NextLevelMainMenu");

@@ -94,6 +94,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ClearedLayersSpeedUpTheClassicFall()
+        {
+            Play("ClassicMode");
+            Gm.PercentOfDecreaseTime = 50;
+            Do("tap SpawnBlock1", "tap Drop");
+            HashSet<V3Int> cells = Cells(Current);
+            for (int y = 0; y < 3; y++)
+                for (int x = 0; x < 5; x++)
+                    for (int z = 0; z < 5; z++)
+                        if (!cells.Contains(new V3Int(x, y, z))) Cube(x, y, z);
+            Wait(9);
+            Assert.Equal("3", Text("Speed"));   // 1 s, then 0.5 s, then 0.25 s a layer
+            Do("tap SpawnBlock1");
+            int top = Current.FieldIndex.y;
+            Wait(1.1f);
+            Assert.True(top - Current.FieldIndex.y >= 4);
+        }
+
+        [Fact]
         public void BlockRestingAboveTheLimitEndsTheClassicGame()
         {
             NoTutorials();
@@ -238,7 +257,7 @@ namespace Tests
         [Fact]
         public void SavedChallengeGameContinuesWithItsFloorLivesAndBlocks()
         {
-            Play("Level1");
+            Play("Level7", 6);   // its floor has tiles with no colour
             Do("tap SpawnBlock1", "tap Drop", "wait 3");
             string before = Screen();
             Do("tap Pause", "tap Save", "tap SavedToMenu");
@@ -248,7 +267,11 @@ namespace Tests
             string after = Screen();
             foreach (string line in before.Split('\n').Where(l => l.StartsWith("text ") || l.StartsWith("field") || l.StartsWith("floor") || l.StartsWith("layer")))
                 Assert.Contains(line, after);
-            Assert.Contains("text BlocksLeft: 9", after);
+            Assert.Contains("text BlocksLeft: 34", after);
+            Do("tap SpawnBlock1");
+            int y = Current.FieldIndex.y;
+            Wait(0.5f);
+            Assert.True(Current.FieldIndex.y >= y - 1);   // the level's pace, a layer per 1.01 s
         }
 
         [Fact]

@@ -282,6 +282,7 @@ namespace Ads
         {
             string adId = interstitialAndroidId;
 
+            interstitialAd?.Destroy();
             interstitialAd = new GoogleMobileAds.Api.InterstitialAd(adId);
             interstitialAd.OnAdLoaded += InterstitialAd_OnAdLoaded;
             interstitialAd.OnAdFailedToLoad += InterstitialAd_OnAdFailedToLoad;

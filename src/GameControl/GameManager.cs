@@ -1015,6 +1015,7 @@ namespace GameControl
                 else
                 {
                     UndoUsesAmount = GameProgress.SaveDataChallengeMode.UndoUsesAmount;
+                    MoveBlockTime = LevelConfig.BlockSecOnLayerMoveTime;
                     SetHP(GameProgress.SaveDataChallengeMode.HP);
                     CntOfBlocks = GameProgress.SaveDataChallengeMode.CountOfBlocks;
                     Score = Convert.ToInt32(GameProgress.SaveDataChallengeMode.Score);
@@ -1204,6 +1205,9 @@ namespace GameControl
         {
             Material material;
 
+            // No material, no instance: the callers fall back when they get null.
+            if (sMat == null) return null;
+
             // create material instance if not created already
             if (!materialInstances.TryGetValue(sMat, out material))
             {
@@ -1319,8 +1323,11 @@ namespace GameControl
         {
             Material animInst = GetMaterialInstance(anim);
             // The offset goes back to zero after the tween, so the next play starts from the same
-            // place.
-            animInst.DOOffset(endValue, duration).OnComplete(() => animInst.mainTextureOffset = Vector2.zero);
+            // place. A shader material glows while the tween runs.
+            animInst.DOOffset(endValue, duration)
+                .OnStart(() => { if (isHaveShader) animInst.SetFloat("_Emission", MKGlowPower); })
+                .OnComplete(() => { animInst.mainTextureOffset = Vector2.zero; if (isHaveShader) animInst.SetFloat("_Emission", 0); })
+                .SetDelay(delay);
         }
         #endregion
 
@@ -1714,10 +1721,11 @@ namespace GameControl
                     if (!IsClassicMode)
                     {
                         // On load the tile colour comes from the saved floor, so cleared colours
-                        // persist. On a new level it comes from the config matrix.
+                        // persist; a tile saved with no colour has no entry. On a new level it comes
+                        // from the config matrix.
                         if (IsGameLoad)
                         {
-                            script.Paint(GameProgress.SaveDataChallengeMode.FloorInformationArr[i, j].Color);
+                            script.Paint(GameProgress.SaveDataChallengeMode.FloorInformationArr[i, j]?.Color ?? COLORS.None);
                         }
                         else
                         {
@@ -1738,10 +1746,6 @@ namespace GameControl
 
         private IEnumerator GameFlowCoroutine()
         {
-            // The delay object is built once when the coroutine starts. Later changes to
-            // MoveBlockTime are not seen by this loop.
-            WaitForSeconds moveDelay = new WaitForSeconds(MoveBlockTime);
-
             int id = 0;
             while (this.IsActive())
             {
@@ -1768,7 +1772,7 @@ namespace GameControl
                         if (!currentBlock.BlockCanBeMoved(new V3Int(0, -1, 0)))
                             currentBlock.InPlace = true;
                         else
-                            yield return moveDelay;
+                            yield return new WaitForSeconds(MoveBlockTime);
                     }
                     else
                     {

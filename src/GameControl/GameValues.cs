@@ -796,10 +796,10 @@ namespace GameControl
             {
                 var chapter = controller.Chapters[i];
 
-                // Chapter i opens once at least i whole chapters are complete, so chapter 0 is
-                // always open. The next chapter is made visible and opens only if it is
+                // Chapter i opens once at least i whole chapters are complete and it is not in
+                // development. The next chapter is made visible and opens only if it is
                 // complete-eligible and not in development.
-                if (ChallengeChaptersCompleted >= i)
+                if (ChallengeChaptersCompleted >= i && !chapter.InDevelopment)
                 {
                     chapter.isOpenChapter = true;
                     chapter.isVisibleChapter = true;

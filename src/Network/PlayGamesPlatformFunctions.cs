@@ -175,14 +175,14 @@ namespace Network
             }
             else
             {
-                NPBinding.GameServices.ShowLeaderboardUIWithID(null, eLeaderboardTimeScope.ALL_TIME,
+                NPBinding.GameServices.ShowAchievementsUI(
                 error =>
                 {
                     // Fires on every close, with or without an error.
                     LeaderboardClosed.Fire();
                     if (!string.IsNullOrEmpty(error))
                     {
-                        Debug.LogError("Closed leaderboard UI." + '\n' + "Error: " + error);
+                        Debug.LogError("Closed achievements UI." + '\n' + "Error: " + error);
                     }
                 });
             }

@@ -925,6 +925,7 @@ namespace Tutorial {
             _chooseBlockMask.SetActive(false);
             _centralAreaHighlight.SetActive(false);
             _slide6DropBtnLighting.SetActive(false);
+            _slide4Lighting1.SetActive(false);
             _dropLightingMask.SetActive(false);
             _blockHighlightGO.SetActive(false);
             _topTextRB.SetActive(false);

@@ -15,6 +15,7 @@ namespace UI
 		private Vector3 originalScale;
 
 		private bool isActivated;
+		private Tweener _scalingEffect;
 
 		[Header("Fading effect")]
 		[SerializeField]private CanvasGroup _currentGroup;
@@ -60,6 +61,8 @@ namespace UI
 			// coef is 0.5 and the leg lasts 0.15 s.
 			var minMaxCoef = Mathf.InverseLerp(minScale, maxScale, transform.localScale.x);
 			var durationToMin = duration - minMaxCoef * duration;
+			// A leg still running from an earlier start is dropped, so only one loop scales.
+			_scalingEffect.Kill();
 			Scaling(maxTargetScale, durationToMin,
 					() => ToMinToMaxScaling(minTargetScale, maxTargetScale)
 				);
@@ -101,7 +104,7 @@ namespace UI
 
 		private void Scaling(Vector3 targetScale, float _duration, System.Action onCompleteAction)
 		{
-			transform.DOScale(targetScale, _duration)
+			_scalingEffect = transform.DOScale(targetScale, _duration)
 					.SetUpdate(isIndependentUpdate: true)
 					.OnComplete(()=>
 					              {

@@ -1,6 +1,7 @@
 // Stand-in for GoogleMobileAds.Api (AdMob, legacy API incl. RewardBasedVideoAd): loads report loaded on a
 // later frame; a shown interstitial reports closed, a shown rewarded video reports rewarded then closed, on a
-// later frame; a banner shows once loaded and goes away on Destroy. Every step logs an "[Ads]" line.
+// later frame; a banner shows once loaded and goes away on Destroy; a destroyed interstitial reports nothing
+// more. Every step logs an "[Ads]" line.
 using System;
 using StandIns;
 using UnityEngine;
@@ -58,15 +59,17 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
-        bool loaded;
+        bool loaded, destroyed;
 
         public InterstitialAd(string adUnitId) { }
 
         public void LoadAd(AdRequest request)
         {
             Debug.Log("[Ads] interstitial loading");
-            Later.Run(() => { loaded = true; Later.Raise(OnAdLoaded, this, EventArgs.Empty); });
+            Later.Run(() => { if (destroyed) return; loaded = true; Later.Raise(OnAdLoaded, this, EventArgs.Empty); });
         }
+
+        public void Destroy() => destroyed = true;
 
         public void Show()
         {

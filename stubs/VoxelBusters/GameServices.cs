@@ -1,7 +1,7 @@
-// Stand-in for VoxelBusters GameServices (local user, leaderboards), NetworkConnectivity, Utility/RateMyApp
-// and VoxelBusters.Utility.StringExtensions. The user who signs in is StandIns.Settings.UserId (an empty id
-// cancels the sign-in); reported scores are kept per leaderboard (best per user, in memory) and printed by
-// ShowLeaderboardUIWithID. Answers come on a later frame.
+// Stand-in for VoxelBusters GameServices (local user, leaderboards, achievements), NetworkConnectivity,
+// Utility/RateMyApp and VoxelBusters.Utility.StringExtensions. The user who signs in is
+// StandIns.Settings.UserId (an empty id cancels the sign-in); reported scores are kept per leaderboard (best
+// per user, in memory) and printed by ShowLeaderboardUIWithID. Answers come on a later frame.
 using System.Collections.Generic;
 using System.Linq;
 using StandIns;
@@ -75,27 +75,30 @@ namespace VoxelBusters.NativePlugins
             Later.Run(() => _onCompletion?.Invoke(ok, ok ? null : "not signed in"));
         }
 
-        /// <summary>Prints the board (every board when the id is null), then reports the view closed.</summary>
+        /// <summary>Prints the board, then reports the view closed.</summary>
         public void ShowLeaderboardUIWithID(string _leaderboardID, eLeaderboardTimeScope _timeScope, GameServiceViewClosed _onCompletion)
         {
-            var ids = _leaderboardID == null ? boards.Keys.ToList() : new List<string> { _leaderboardID };
-            Debug.Log("[GameServices] leaderboards (" + _timeScope + ")" + (ids.Count == 0 ? ": no scores" : ""));
-            foreach (var id in ids)
+            Debug.Log("[GameServices] leaderboards (" + _timeScope + ")");
+            Debug.Log("[GameServices] leaderboard " + _leaderboardID + ":");
+            if (!boards.TryGetValue(_leaderboardID, out var board) || board.Count == 0) Debug.Log("  no scores");
+            else
             {
-                Debug.Log("[GameServices] leaderboard " + id + ":");
-                if (!boards.TryGetValue(id, out var board) || board.Count == 0) Debug.Log("  no scores");
-                else
-                {
-                    int rank = 1;
-                    foreach (var entry in board.OrderByDescending(e => e.Value))
-                        Debug.Log("  " + rank++ + ". " + entry.Key + " " + entry.Value);
-                }
+                int rank = 1;
+                foreach (var entry in board.OrderByDescending(e => e.Value))
+                    Debug.Log("  " + rank++ + ". " + entry.Key + " " + entry.Value);
             }
             Later.Run(() =>
             {
                 Debug.Log("[GameServices] leaderboard closed");
                 _onCompletion?.Invoke(null);
             });
+        }
+
+        /// <summary>Shows the achievements (the game reports none), then reports the view closed.</summary>
+        public void ShowAchievementsUI(GameServiceViewClosed _onCompletion)
+        {
+            Debug.Log("[GameServices] achievements: none");
+            Later.Run(() => _onCompletion?.Invoke(null));
         }
 
         internal void Reset()

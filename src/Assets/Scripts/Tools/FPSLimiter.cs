@@ -8,8 +8,8 @@ namespace Assets.Scripts.Tools
         [SerializeField] private int _targetFrameRate = 60;
 
         /// <summary>
-        /// vSyncCount is set only on Android and targetFrameRate only on iOS, where each one sets
-        /// the frame rate.
+        /// vSyncCount is set only on Android and targetFrameRate on Android and iOS; mobile players
+        /// ignore vSyncCount, so targetFrameRate is what sets the frame rate there.
         /// </summary>
         void Start()
         {
@@ -17,6 +17,7 @@ namespace Assets.Scripts.Tools
             if (Application.platform == RuntimePlatform.Android)
             {
                 QualitySettings.vSyncCount = _vSyncCount;
+                Application.targetFrameRate = _targetFrameRate;
             }
 
             if (Application.platform == RuntimePlatform.IPhonePlayer)

@@ -27,6 +27,15 @@ namespace Tests
 
         static HashSet<V3Int> Cells(Block b) => b.blockParts.Select(p => p.GetGlobalIndex()).ToHashSet();
 
+        /// <summary>Cubes fill the classic field's lowest layers around the given cells.</summary>
+        static void FillAround(HashSet<V3Int> cells, int layers)
+        {
+            for (int y = 0; y < layers; y++)
+                for (int x = 0; x < 5; x++)
+                    for (int z = 0; z < 5; z++)
+                        if (!cells.Contains(new V3Int(x, y, z))) Cube(x, y, z);
+        }
+
         #region Field
 
         [Theory]
@@ -78,10 +87,7 @@ namespace Tests
             Do("tap SpawnBlock1", "tap Drop");
             Block block = Current;
             HashSet<V3Int> cells = Cells(block);
-            for (int y = 0; y < layers; y++)
-                for (int x = 0; x < 5; x++)
-                    for (int z = 0; z < 5; z++)
-                        if (!cells.Contains(new V3Int(x, y, z))) Cube(x, y, z);
+            FillAround(cells, layers);
             int top = Enumerable.Range(0, 5).First(x => !cells.Contains(new V3Int(x, layers, 0)));
             Cube(top, layers, 0);
             Block above = Current;
@@ -100,10 +106,7 @@ namespace Tests
             Gm.PercentOfDecreaseTime = 50;
             Do("tap SpawnBlock1", "tap Drop");
             HashSet<V3Int> cells = Cells(Current);
-            for (int y = 0; y < 3; y++)
-                for (int x = 0; x < 5; x++)
-                    for (int z = 0; z < 5; z++)
-                        if (!cells.Contains(new V3Int(x, y, z))) Cube(x, y, z);
+            FillAround(cells, 3);
             Wait(9);
             Assert.Equal("3", Text("Speed"));   // 1 s, then 0.5 s, then 0.25 s a layer
             Do("tap SpawnBlock1");

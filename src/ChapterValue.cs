@@ -60,7 +60,7 @@ public class ChapterValue : MonoBehaviour
         // On the last chapter with 20 challenge levels done, both lock icons are hidden and the
         // final slide is shown.
         if (IsLastChapter && GameValues.ChallengeLevelsCompleted == 
-            20)
+            GameConstants.LastChallengeLevelNumber)
         {
             LockObject.SetActive(false);
             UnlockObject.SetActive(false);

@@ -249,16 +249,16 @@ namespace Ads
             {
                 case RewardType.SimpleVideo:
                     Debug.Log("Ad Finished. Rewarding player...");
-                    GameValues.AddCredits(5);
-                    UI.PopUpManager.TurnOnWatchAdRewardPopUp(5);
+                    GameValues.AddCredits(GameConstants.VideoAdReward);
+                    UI.PopUpManager.TurnOnWatchAdRewardPopUp(GameConstants.VideoAdReward);
                     break;
                 case RewardType.DailyReward:
                     Debug.Log("Daily Ad Finished. Rewarding player...");
-                    GameValues.AddCredits(25);
+                    GameValues.AddCredits(GameConstants.DailyReward);
                     // The date is set only after a finished video. A skipped or failed daily video
                     // leaves it unchanged.
                     GameValues.LastDailyRewardDate = System.DateTime.Now;
-                    UI.PopUpManager.TurnOnWatchAdRewardPopUp(25);
+                    UI.PopUpManager.TurnOnWatchAdRewardPopUp(GameConstants.DailyReward);
                     break;
             }
         }
@@ -393,7 +393,7 @@ namespace Ads
             // Players without ads get the daily 25 credits at once, with no video and no pop-up.
             if(GameValues.AdsRemoved)
             {
-                GameValues.AddCredits(25);
+                GameValues.AddCredits(GameConstants.DailyReward);
                 GameValues.LastDailyRewardDate = System.DateTime.Now;
             }
             else

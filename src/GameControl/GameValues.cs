@@ -309,13 +309,13 @@ namespace GameControl
             get
             {
                 // Add 10 credits(coins) by default
-                var amount = LevelsPerChapter;
+                var amount = GameConstants.StartCredits;
 
                 //if tutorial was played and App was restarted
                 if (TutorialRewarded)
                 {
                     //default 20 coins after tutorial from rate a game and "persistence coin reward for witnessing a tutorial"
-                    amount += TotalLevelsAvailable;
+                    amount += GameConstants.TutorialRewardCredits;
                 }
 
                 //coins purchased minus coins spent
@@ -443,8 +443,7 @@ namespace GameControl
         private const string FMT = "yyyy-MM-dd HH:mm:ss.fffffff";
 
         /// <summary>
-        /// Also used as the base credit amount and to map the level count to chapters; changing it
-        /// changes both.
+        /// Maps the level count to chapters.
         /// </summary>
         public const int LevelsPerChapter = 10;
         public const int TotalLevelsAvailable = 20;

@@ -569,13 +569,13 @@ namespace MenuScripts
         {
             // The field is named for five blocks, but each paid continue adds 10 blocks to the
             // remaining count.
-            GMI.CntOfBlocks += 10;
+            GMI.CntOfBlocks += GameConstants.Add5Blocks;
             GMI.CountOfBlocks.text = GMI.CntOfBlocks.ToString();
         }
 
         public void Add30Secs()
         {
-            GMI.LevelTimeLeft += 30;
+            GMI.LevelTimeLeft += GameConstants.Add30Secs;
             GMI.EndTime.text = Mathf.CeilToInt(GMI.LevelTimeLeft).ToString();
             GMI.stopTime = false;
         }

@@ -1227,17 +1227,17 @@ namespace GameControl
 
             // Debug view: each occupied cell gets a plain cube, shifted 10 units on x next to the
             // field.
-            for (int X = 0; X < fieldArr.GetLength(1); X++)
+            for (int Y = 0; Y < fieldArr.GetLength(1); Y++)
             {
-                for (int Y = 0; Y < fieldArr.GetLength(0); Y++)
+                for (int X = 0; X < fieldArr.GetLength(0); X++)
                 {
                     for (int Z = 0; Z < fieldArr.GetLength(2); Z++)
                     {
-                        if (fieldArr[Y, X, Z] != null && fieldArr[Y, X, Z].GetCell() != null)
+                        if (fieldArr[X, Y, Z] != null && fieldArr[X, Y, Z].GetCell() != null)
                         {
                             GameObject blockPart = GameObject.CreatePrimitive(PrimitiveType.Cube);
                             blockPart.GetComponent<Renderer>().material = GetMaterialInstance(_Materials._Orange);
-                            blockPart.transform.position = new Vector3(Y - 10, X, Z);
+                            blockPart.transform.position = new Vector3(X - 10, Y, Z);
                             blockPart.transform.SetParent(FieldArrVisualParentTr);
                         }
                     }
@@ -1419,15 +1419,15 @@ namespace GameControl
         {
             floorInformationArr = new CellInformation[levelConfig.FloorRowCount, levelConfig.FloorColCount];
 
-            for (int Y = 0; Y < levelConfig.FloorRowCount; Y++)
+            for (int X = 0; X < levelConfig.FloorRowCount; X++)
             {
                 for (int Z = 0; Z < levelConfig.FloorColCount; Z++)
                 {
                     // Only coloured floor tiles get an entry. Tiles with no colour, and floor
                     // holes, are left null.
-                    if (floorArr[Y, Z] != null && floorArr[Y, Z].Color != COLORS.None)
+                    if (floorArr[X, Z] != null && floorArr[X, Z].Color != COLORS.None)
                     {
-                        floorInformationArr[Y, Z] = new CellInformation(new V3Int(Y, 0, Z), floorArr[Y, Z].Color);
+                        floorInformationArr[X, Z] = new CellInformation(new V3Int(X, 0, Z), floorArr[X, Z].Color);
                     }
                 }
             }
@@ -1440,21 +1440,21 @@ namespace GameControl
             // indexes it the same way.
             cellInformationArr = new CellInformation[LevelConfig.FloorRowCount, LevelConfig.Height + LevelConfig.SpaceBetweenBlockAndUpperLimit + Blocks.Block.MAX_BLOCK_LENGTH, LevelConfig.FloorColCount];
 
-            for (int X = 0; X < FieldArr.GetLength(1); X++)
+            for (int Y = 0; Y < FieldArr.GetLength(1); Y++)
             {
-                for (int Y = 0; Y < FieldArr.GetLength(0); Y++)
+                for (int X = 0; X < FieldArr.GetLength(0); X++)
                 {
                     for (int Z = 0; Z < FieldArr.GetLength(2); Z++)
                     {
                         // Only parts of blocks already in place are saved. A falling block is
                         // dropped from the save.
-                        if (fieldArr[Y, X, Z] != null && fieldArr[Y, X, Z].GetCell() != null && fieldArr[Y, X, Z].GetCell().Block.InPlace)
+                        if (fieldArr[X, Y, Z] != null && fieldArr[X, Y, Z].GetCell() != null && fieldArr[X, Y, Z].GetCell().Block.InPlace)
                         {
-                            cellInformationArr[Y, X, Z] = new CellInformation(new V3Int(Y, X, Z), fieldArr[Y, X, Z].GetCell().Block.Color);
+                            cellInformationArr[X, Y, Z] = new CellInformation(new V3Int(X, Y, Z), fieldArr[X, Y, Z].GetCell().Block.Color);
                         }
                         else
                         {
-                            cellInformationArr[Y, X, Z] = null;
+                            cellInformationArr[X, Y, Z] = null;
                         }
                     }
                 }
@@ -1583,15 +1583,15 @@ namespace GameControl
             // null, and the bounds checks treat null as outside the field.
             for (int layer = 0; layer < FieldArr.GetLength(1); layer++)
             {
-                for (int Y = 0; Y < FieldArr.GetLength(0); Y++)
+                for (int X = 0; X < FieldArr.GetLength(0); X++)
                 {
                     for (int Z = 0; Z < FieldArr.GetLength(2); Z++)
                     {
                         // IntLevelList is indexed as [row][column], the same order as the first
                         // and third field dimensions.
-                        int floorHeight = LevelConfig.IntLevelList[Y].List[Z];
+                        int floorHeight = LevelConfig.IntLevelList[X].List[Z];
 
-                        if (floorHeight == 0)
+                        if (floorHeight == FLOOR_NULL)
                         {
                             if (layer == 0)
                             {
@@ -1601,10 +1601,10 @@ namespace GameControl
                             continue;
                         }
 
-                        FieldArr[Y, layer, Z] = new CellStructure();
+                        FieldArr[X, layer, Z] = new CellStructure();
 
-                        if (cellInformationArr[Y, layer, Z] != null)
-                            SpawnSingleBlock(cellInformationArr[Y, layer, Z].Position, cellInformationArr[Y, layer, Z].Color);
+                        if (cellInformationArr[X, layer, Z] != null)
+                            SpawnSingleBlock(cellInformationArr[X, layer, Z].Position, cellInformationArr[X, layer, Z].Color);
                     }
                 }
             }
@@ -1624,7 +1624,7 @@ namespace GameControl
 
                         // Holes are counted once, on layer 0, because the full-layer test
                         // subtracts one count per layer.
-                        if (floorHeight == 0)
+                        if (floorHeight == FLOOR_NULL)
                         {
                             if (Y == 0)
                             {
@@ -1639,7 +1639,7 @@ namespace GameControl
                         // A floor value of 1 (FLOOR_0_CUBE) gives a bare tile with no cubes. A
                         // value of n places n-1 pre-filled cubes in layers 0 to n-2. For example,
                         // FLOOR_2_CUBE = 3 fills layers 0 and 1.
-                        if (Y < floorHeight - 1)
+                        if (Y < floorHeight - FLOOR_0_CUBE)
                             SpawnSingleBlock(new V3Int(X, Y, Z), LevelConfig.ColorsMatrix[X].List[Z]);
                     }
                 }
@@ -2436,12 +2436,12 @@ namespace GameControl
 
             // Each layer drops by the number of cleared layers below it. If layers 2 and 4 were
             // cleared, layer 3 drops 1 and layers 5 and up drop 2. Layer 0 can never drop.
-            for (int X = 1; X < FieldArr.GetLength(1); X++)
+            for (int Y = 1; Y < FieldArr.GetLength(1); Y++)
             {
                 int descent = 0;
                 destroyLayerNumbers.ForEach(dln =>
                 {
-                    if (X > dln)
+                    if (Y > dln)
                     {
                         descent++;
                     }
@@ -2452,23 +2452,23 @@ namespace GameControl
                     continue;
                 }
 
-                for (int Y = 0; Y < FieldArr.GetLength(0); Y++)
+                for (int X = 0; X < FieldArr.GetLength(0); X++)
                 {
                     for (int Z = 0; Z < FieldArr.GetLength(2); Z++)
                     {
-                        if (fieldArr[Y, X, Z] == null)
+                        if (fieldArr[X, Y, Z] == null)
                         {
                             continue;
                         }
 
-                        int newLayer = X - descent;
+                        int newLayer = Y - descent;
                         // The cell object is moved down, and a fresh empty one takes its place.
                         // Cleared layers are simply overwritten, because every layer above them
                         // shifts down in ascending order.
-                        fieldArr[Y, newLayer, Z] = fieldArr[Y, X, Z];
-                        fieldArr[Y, X, Z] = new CellStructure();
+                        fieldArr[X, newLayer, Z] = fieldArr[X, Y, Z];
+                        fieldArr[X, Y, Z] = new CellStructure();
 
-                        BlockPart bp = fieldArr[Y, newLayer, Z].OneHalv;
+                        BlockPart bp = fieldArr[X, newLayer, Z].OneHalv;
 
                         if (bp == null)
                         {
@@ -2513,17 +2513,17 @@ namespace GameControl
 
             // After the shift, the top layer has no source above it, so each real floor column
             // gets a new empty cell there. Hole columns stay null.
-            for (int Y = 0; Y < FieldArr.GetLength(0); Y++)
+            for (int X = 0; X < FieldArr.GetLength(0); X++)
             {
                 for (int Z = 0; Z < FieldArr.GetLength(2); Z++)
                 {
-                    int floorHeight = LevelConfig.IntLevelList[Y].List[Z];
-                    if (floorHeight == 0)
+                    int floorHeight = LevelConfig.IntLevelList[X].List[Z];
+                    if (floorHeight == FLOOR_NULL)
                     {
                         continue;
                     }
 
-                    fieldArr[Y, FieldArr.GetLength(1) - 1, Z] = new CellStructure();
+                    fieldArr[X, FieldArr.GetLength(1) - 1, Z] = new CellStructure();
                 }
             }
 
@@ -2691,44 +2691,44 @@ namespace GameControl
         /// </summary>
         public void BlockPartsFalling()
         {
-            for (int X = 0; X < FieldArr.GetLength(1); X++)
+            for (int Y = 0; Y < FieldArr.GetLength(1); Y++)
             {
-                for (int Y = 0; Y < FieldArr.GetLength(0); Y++)
+                for (int X = 0; X < FieldArr.GetLength(0); X++)
                 {
                     for (int Z = 0; Z < FieldArr.GetLength(2); Z++)
                     {
-                        CellStructure cs = fieldArr[Y, X, Z];
+                        CellStructure cs = fieldArr[X, Y, Z];
                         if (cs == null)
                         {
                             continue;
                         }
 
-                        BlockPart bp = fieldArr[Y, X, Z].GetCell();
-                        if (fieldArr[Y, X, Z].GetCell() == null)
+                        BlockPart bp = fieldArr[X, Y, Z].GetCell();
+                        if (fieldArr[X, Y, Z].GetCell() == null)
                         {
                             continue;
                         }
 
                         //in CheckBlockPlacement a bug is cached (if we put a block into not possible place but accidently it
                         // in place we will never fall it down, because  we put it CanSort = false.)
-                        if (!fieldArr[Y, X, Z].GetCell().Block.CanSort)
+                        if (!fieldArr[X, Y, Z].GetCell().Block.CanSort)
                         {
                             continue;
                         }
                         
-                        for (int i = X - 1; i >= 0; i--)
+                        for (int i = Y - 1; i >= 0; i--)
                         {
-                            CellStructure csDown = fieldArr[Y, i, Z];
+                            CellStructure csDown = fieldArr[X, i, Z];
                             if (csDown == null)
                             {
                                 break;
                             }
 
-                            BlockPart bpDown = fieldArr[Y, i, Z].GetCell();
+                            BlockPart bpDown = fieldArr[X, i, Z].GetCell();
                             if (bpDown == null)
                             {
                                 bp.ResetBlockPartFromFieldArr(bp.Block.FieldIndex);
-                                fieldArr[Y, i, Z].OneHalv = bp;
+                                fieldArr[X, i, Z].OneHalv = bp;
 
                                 V3Int localIndex = bp.IndexOffset;
                                 localIndex.y--;
@@ -3592,18 +3592,18 @@ namespace GameControl
             int cnt = 0;
             bool hasBlockInLayer = false;
 
-            for (int X = 0; X < FieldArr.GetLength(1); X++)
+            for (int Y = 0; Y < FieldArr.GetLength(1); Y++)
             {
-                for (int Y = 0; Y < FieldArr.GetLength(0); Y++)
+                for (int X = 0; X < FieldArr.GetLength(0); X++)
                 {
                     for (int Z = 0; Z < FieldArr.GetLength(2); Z++)
                     {
-                        if (FieldArr[Y, X, Z] == null)
+                        if (FieldArr[X, Y, Z] == null)
                         {
                             continue;
                         }
 
-                        BlockPart bp = FieldArr[Y, X, Z].OneHalv;
+                        BlockPart bp = FieldArr[X, Y, Z].OneHalv;
 
                         if (bp == null)
                         {
@@ -3646,18 +3646,18 @@ namespace GameControl
             int cnt = 0;
             bool hasBlockInLayer = false;
 
-            for (int X = 0; X < FieldArr.GetLength(1); X++)
+            for (int Y = 0; Y < FieldArr.GetLength(1); Y++)
             {
-                for (int Y = 0; Y < FieldArr.GetLength(0); Y++)
+                for (int X = 0; X < FieldArr.GetLength(0); X++)
                 {
                     for (int Z = 0; Z < FieldArr.GetLength(2); Z++)
                     {
-                        if (FieldArr[Y, X, Z] == null)
+                        if (FieldArr[X, Y, Z] == null)
                         {
                             continue;
                         }
 
-                        BlockPart bp = FieldArr[Y, X, Z].OneHalv;
+                        BlockPart bp = FieldArr[X, Y, Z].OneHalv;
 
                         if (bp == null)
                         {

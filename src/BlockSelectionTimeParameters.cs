@@ -64,11 +64,9 @@ public class BlockSelectionTimeParameters
                 return rightNearestPoint.selectionTime;
 
             // Example: points (10, 8s) and (20, 4s) with 15 layers give t = 0.5 and a time of 6s.
-            float value =
+            float t =
                 Mathf.InverseLerp(leftNearestPoint.layersDestroyed, rightNearestPoint.layersDestroyed, layersDestroyed);
-            float time = Mathf.Lerp(leftNearestPoint.selectionTime, rightNearestPoint.selectionTime, value);
-
-            return time;
+            return Mathf.Lerp(leftNearestPoint.selectionTime, rightNearestPoint.selectionTime, t);
         }
         else
         {

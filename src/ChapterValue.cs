@@ -89,9 +89,7 @@ public class ChapterValue : MonoBehaviour
 
     internal void LoadSaveFromMemory()
     {
-        ChaptersData ChaptersData = GameValues.ChaptersDataObj;
-
-        ChapterData ChapterData = ChaptersData.ChaptersLst.Find(
+        ChapterData chapterData = GameValues.ChaptersDataObj.ChaptersLst.Find(
             (ChapterData chData) =>
           {
               return chData.ChapterNum == chapterNum;
@@ -99,12 +97,12 @@ public class ChapterValue : MonoBehaviour
 
         // If no saved entry matches chapterNum, the serialized inspector values are left and
         // nothing is refreshed.
-        if (ChapterData == null)
+        if (chapterData == null)
             return;
 
-        isVisibleChapter = ChapterData.IsVisibleChapter;
-        isOpenChapter = ChapterData.IsOpenChapter;
-        isChapterCompleted = ChapterData.IsCompletedChapter;
+        isVisibleChapter = chapterData.IsVisibleChapter;
+        isOpenChapter = chapterData.IsOpenChapter;
+        isChapterCompleted = chapterData.IsCompletedChapter;
 
         ReloadValues();
     }

@@ -27,8 +27,7 @@ public class GameOverPayment : MonoBehaviour {
 	{
 		// Runs from Awake, so the cost is read once when this object wakes; GameManager.Instance
 		// must already exist and later changes to the costs are not shown.
-		int value = GetPaymentByGameOverReason(gameOverReason);
-		creditsText.text = String.Format(creditsTextPattern,value.ToString());
+		creditsText.text = String.Format(creditsTextPattern,GetPaymentByGameOverReason(gameOverReason).ToString());
 	}
 
     private int GetPaymentByGameOverReason(GameOverReason reason) {

@@ -272,8 +272,7 @@ namespace Blocks
             // Z. Y is always 0, so a rotation never lifts or lowers the block.
             foreach(V3Int rotationShift in rotationShifts)
             {
-                bool blockCanBeMoved = BlockCanBeMoved(rotationShift);
-                if (!blockCanBeMoved)
+                if (!BlockCanBeMoved(rotationShift))
                 {
                     rotationSuccessful = false;
                     continue;
@@ -340,8 +339,7 @@ namespace Blocks
             PutIntoIndexPosition();
             if (!dontWrite)
             {
-                bool writen = WriteBlockPartsIntoFieldArr();
-                return writen;
+                return WriteBlockPartsIntoFieldArr();
             }
             else
                 return true;
@@ -361,8 +359,7 @@ namespace Blocks
         /// </summary>
         private void SetIndexIntoFieldStartShadow(V3Int startIndex)
         {
-            var localFieldIndex = startIndex;
-            fieldIndex = localFieldIndex;
+            fieldIndex = startIndex;
         }
 
         /// <summary>
@@ -372,10 +369,9 @@ namespace Blocks
         /// </summary>
         private void SetIndexIntoFieldStart(V3Int startIndex)
         {
-            BlockPart lbp = GetLowestBlockPart();
-            int lowestbp = lbp.IndexOffset.y;
+            int lowestOffsetY = GetLowestBlockPart().IndexOffset.y;
             var localFieldIndex = startIndex;
-            localFieldIndex.y -= lowestbp;
+            localFieldIndex.y -= lowestOffsetY;
             fieldIndex = localFieldIndex;
         }
 
@@ -454,8 +450,7 @@ namespace Blocks
         public void ShadowBlockChangePos()
         {
             GMI.shadowBlock.InPlace = false;
-            V3Int localShadowBlockIndex = new V3Int(GMI.currentBlock.FieldIndex.x, GMI.currentBlock.fieldIndex.y, GMI.currentBlock.FieldIndex.z);
-            GMI.shadowBlock.PutIntoFieldStartPosShadow(localShadowBlockIndex);
+            GMI.shadowBlock.PutIntoFieldStartPosShadow(GMI.currentBlock.FieldIndex);
 
             // The shadow starts at the current block's index and steps down until Move fails and
             // sets InPlace. This relies on the floor making a down move fail.
@@ -601,10 +596,9 @@ namespace Blocks
                 if (bpIndex.y == 0)
                 {
                     FloorTile floorTile = GMI.floorArr[bpIndex.x, bpIndex.z];
-                    bool res = floorTile.TryToPaintToPrevColor();
                     // A tile that cannot return to a previous colour counts as a correct floor
                     // match, so no life is given back for it.
-                    if (!res)
+                    if (!floorTile.TryToPaintToPrevColor())
                         hasCorrectPlaceShadowColorFloors = true;
                 }
                 if ((bp.GetRightNeighbour() != null && bp.GetRightNeighbour().Block.Color == Color)
@@ -632,8 +626,7 @@ namespace Blocks
         public int GetScore()
         {
             // For example, a block with four parts scores 400.
-            var score = blockParts.Length * 100;
-            return score;
+            return blockParts.Length * 100;
         }
 
         public void DropBlock()
@@ -648,12 +641,11 @@ namespace Blocks
         {
             foreach (BlockPart blockPart in blockParts)
             {
-                foreach (BlockPart block in checkingBlock.blockParts)
+                foreach (BlockPart bpToCheck in checkingBlock.blockParts)
                 {
                     // Once this part is hidden by an overlap, the remaining checks for it are
                     // skipped.
-                    bool turnedOff = blockPart.TurnOffMeshRendererIfIntersectedWith(block);
-                    if (turnedOff)
+                    if (blockPart.TurnOffMeshRendererIfIntersectedWith(bpToCheck))
                         break;
 
                 }
@@ -669,8 +661,7 @@ namespace Blocks
             {
                 foreach (BlockPart bpToCheck in checkingBpList)
                 {
-                    bool turnedOff = blockPart.TurnOffMeshRendererIfIntersectedWith(bpToCheck);
-                    if (turnedOff)
+                    if (blockPart.TurnOffMeshRendererIfIntersectedWith(bpToCheck))
                         break;
 
                 }
@@ -734,7 +725,7 @@ namespace Blocks
             foreach (BlockPart bp in blockParts)
                 if (bp.IndexOffset.y < lowest)
                 {
-                    lowest = (int)bp.IndexOffset.y;
+                    lowest = bp.IndexOffset.y;
                     resBp = bp;
                 }
 
@@ -749,7 +740,7 @@ namespace Blocks
             foreach (BlockPart bp in blockParts)
                 if (bp.IndexOffset.y < lowest)
                 {
-                    lowest = (int)bp.IndexOffset.y;
+                    lowest = bp.IndexOffset.y;
                    
                 }
 
@@ -781,7 +772,7 @@ namespace Blocks
                 if (bp == null) continue;
                 if (bp.IndexOffset.y > highest)
                 {
-                    highest = (int)bp.IndexOffset.y;
+                    highest = bp.IndexOffset.y;
                     resBp = bp;
                 }
             }
@@ -799,7 +790,7 @@ namespace Blocks
 
                 if (bp != null)
                 {                 
-                    return bp.GetGlobalIndex().y >= (int)GMI.LevelConfig.Height;
+                    return bp.GetGlobalIndex().y >= GMI.LevelConfig.Height;
                 }
                 else return false;                 
 

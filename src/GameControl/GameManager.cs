@@ -309,7 +309,7 @@ namespace GameControl
         public static bool IsGameLoad;
 
         internal float MoveBlockTime;
-        private float tmpMoveBlockTime;
+        private float classicBaseMoveBlockTime;
         public int UndoMaxUsesAmount = 5;
         [Header("Refresh Time Actiom")]
         public int CountOfDestroyLayersForStopDecreaseRefreshTime = 70;
@@ -957,7 +957,7 @@ namespace GameControl
                 LevelConfig = ClassicModeConfig;
                 // This writes to the shared ClassicModeConfig asset itself, not to a copy.
                 LevelConfig.isCanMove = true;
-                tmpMoveBlockTime = LevelConfig.BlockSecOnLayerMoveTime;
+                classicBaseMoveBlockTime = LevelConfig.BlockSecOnLayerMoveTime;
                 
                 EndTimeImage.gameObject.SetActive(false);
                 EndTime.gameObject.SetActive(false);
@@ -1221,8 +1221,7 @@ namespace GameControl
         {
             for (int i = 0; i < FieldArrVisualParentTr.childCount; i++)
             {
-                Transform ch = FieldArrVisualParentTr.GetChild(i);
-                Destroy(ch.gameObject);
+                Destroy(FieldArrVisualParentTr.GetChild(i).gameObject);
             }
 
             // Debug view: each occupied cell gets a plain cube, shifted 10 units on x next to the
@@ -1481,9 +1480,7 @@ namespace GameControl
                     int rndRotY = GameProgress.SaveDataClassicMode.CurrentBlocks[cnt].RandRotY;
                     COLORS color = COLORS.None;
 
-                    RandBlockParameters rBPars = new RandBlockParameters(blockPrefab, rndRotY, color);
-
-                    curr_btn_script.CurrentRandBlockPars = rBPars;
+                    curr_btn_script.CurrentRandBlockPars = new RandBlockParameters(blockPrefab, rndRotY, color);
 
                     cnt++;
                 }
@@ -1500,9 +1497,7 @@ namespace GameControl
                     int rndRotY = -1;
                     COLORS color = GameProgress.SaveDataChallengeMode.CurrentBlocks[cnt].Color;
 
-                    RandBlockParameters rBPars = new RandBlockParameters(blockPrefab, rndRotY, color);
-
-                    curr_btn_script.CurrentRandBlockPars = rBPars;
+                    curr_btn_script.CurrentRandBlockPars = new RandBlockParameters(blockPrefab, rndRotY, color);
 
                     cnt++;
                 }
@@ -1525,9 +1520,7 @@ namespace GameControl
                     int rndRotY = GameProgress.SaveDataClassicMode.PreviousBlocks[cnt].RandRotY;
                     COLORS color = COLORS.None;
 
-                    RandBlockParameters rBPars = new RandBlockParameters(blockPrefab, rndRotY, color);
-
-                    curr_btn_script.LastTurnRandBlockPars = rBPars;
+                    curr_btn_script.LastTurnRandBlockPars = new RandBlockParameters(blockPrefab, rndRotY, color);
 
                     cnt++;
                 }
@@ -1544,9 +1537,7 @@ namespace GameControl
                     int rndRotY = -1;
                     COLORS color = GameProgress.SaveDataChallengeMode.PreviousBlocks[cnt].Color;
 
-                    RandBlockParameters rBPars = new RandBlockParameters(blockPrefab, rndRotY, color);
-
-                    curr_btn_script.LastTurnRandBlockPars = rBPars;
+                    curr_btn_script.LastTurnRandBlockPars = new RandBlockParameters(blockPrefab, rndRotY, color);
 
                     cnt++;
                 }
@@ -2399,9 +2390,8 @@ namespace GameControl
                         // resets it to the config base, which removes the bonus added at start.
                         // Each later clear cuts it by PercentOfDecreaseTime: 1.0 s at 5% becomes
                         // 0.95 s, then 0.9025 s. Past the stop count it is left as it is.
-                        float NPOB = tmpMoveBlockTime;
                         if (DestroyedLayersAmount > countOfDestroyedLayersToStopIncreaseDroppingSpeed) MoveBlockTime = MoveBlockTime * 1f;
-                        else if (DestroyedLayersAmount == 1) MoveBlockTime = NPOB;
+                        else if (DestroyedLayersAmount == 1) MoveBlockTime = classicBaseMoveBlockTime;
                         else if (DestroyedLayersAmount > 1)
                         {
                             MoveBlockTime -= (MoveBlockTime * ((PercentOfDecreaseTime) / 100));
@@ -2650,7 +2640,7 @@ namespace GameControl
                 while (i < numberOfVibrate)
                 {
                     VibratorWrapper.Vibrate(vibrateTimeInMS);
-                    float sleepTime = (float)(sleepBetweenVibrationInMS + vibrateTimeInMS);
+                    float sleepTime = sleepBetweenVibrationInMS + vibrateTimeInMS;
                     sleepTime /= 1000;
 
                     yield return new WaitForSeconds(sleepTime);

@@ -162,8 +162,7 @@ namespace GameControl
         {
             get
             {
-                var res = PlayerPrefs.GetInt("best_score_classic_mode");
-                return res;
+                return PlayerPrefs.GetInt("best_score_classic_mode");
             }
             private set
             {
@@ -180,8 +179,7 @@ namespace GameControl
         {
             get
             {
-                var res = PlayerPrefs.GetInt("temporary_best_score_classic_mode");
-                return res;
+                return PlayerPrefs.GetInt("temporary_best_score_classic_mode");
             }
             private set
             {

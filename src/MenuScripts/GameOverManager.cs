@@ -336,8 +336,7 @@ namespace MenuScripts
             {
                 SaveScores(GameManager.Instance.Score);                
             }
-            GameManager manager = GameManager.Instance;
-            manager.ResetLostCount();
+            GameManager.Instance.ResetLostCount();
             SceneManager.LoadScene("MainMenuScene");
         }
 

@@ -1244,8 +1244,7 @@ namespace Tutorial {
                 return;
             }
 
-            var btnSpawnScript = spawnButtons[index].GetComponentInParent<BtnSpawnScript>();
-            btnSpawnScript.SetCustomSpawnPosition(customSpawnPosition);
+            spawnButtons[index].GetComponentInParent<BtnSpawnScript>().SetCustomSpawnPosition(customSpawnPosition);
         }
 
         /*--------------------------------------*/
@@ -1349,14 +1348,14 @@ namespace Tutorial {
         #region MOVEMENT METHODS
         private IEnumerator EnableControlledSwiping ( ) {
 
-            var mainCamTrm = _mainCameraPivotGameObject.transform;
+            var cameraPivot = _mainCameraPivotGameObject.transform;
 
             Quaternion destination = Quaternion.Euler(this._cameraDraggingDestination);
 
             while (this.IsActive( )) {
 
                 ControlSwiping(
-                    mainCamTrm,
+                    cameraPivot,
                     _initialRotation,
                     destination,
                     true
@@ -1366,7 +1365,7 @@ namespace Tutorial {
             }
         }
 
-        private void ControlSwiping ( Transform mainCamTrm, Quaternion initialRotation, Quaternion destination, bool allowBackwardRotation = false ) {
+        private void ControlSwiping ( Transform cameraPivot, Quaternion initialRotation, Quaternion destination, bool allowBackwardRotation = false ) {
 
             if (Input.touchCount <= 0) {
                 return;
@@ -1378,44 +1377,44 @@ namespace Tutorial {
                 return;
             }
 
-            var currWorldPos = (Vector3)Input.GetTouch(0).position;
+            var touchPos = Input.GetTouch(0).position;
 
             if (_releasedDrag) {
 
-                _previousX = currWorldPos.x;
-                _previousY = currWorldPos.y;
+                _previousX = touchPos.x;
+                _previousY = touchPos.y;
                 _releasedDrag = false;
                 return;
             }
 
-            float mouseX = currWorldPos.x - _previousX;
-            float mouseY = currWorldPos.y - _previousY;
+            float deltaX = touchPos.x - _previousX;
+            float deltaY = touchPos.y - _previousY;
 
             float cameraRotationSpeed = Time.deltaTime * _dragTranslationSpeed;
 
-            if (mouseX < 0 && mouseY > 0) {
+            if (deltaX < 0 && deltaY > 0) {
 
-                mainCamTrm.localRotation = Quaternion.RotateTowards(
-                    mainCamTrm.localRotation,
+                cameraPivot.localRotation = Quaternion.RotateTowards(
+                    cameraPivot.localRotation,
                     destination,
                     cameraRotationSpeed
                 );
             }
-            else if (allowBackwardRotation && mouseX > 0 && mouseY < 0) {
+            else if (allowBackwardRotation && deltaX > 0 && deltaY < 0) {
 
-                mainCamTrm.localRotation = Quaternion.RotateTowards(
-                    mainCamTrm.localRotation,
+                cameraPivot.localRotation = Quaternion.RotateTowards(
+                    cameraPivot.localRotation,
                     initialRotation,
                     cameraRotationSpeed
                 );
             }
 
-            _previousX = currWorldPos.x;
-            _previousY = currWorldPos.y;
+            _previousX = touchPos.x;
+            _previousY = touchPos.y;
 
             if (_checkPlayerSwiped) {
 
-                if (Quaternion.Angle(mainCamTrm.localRotation, destination) < _angleTolerance) {
+                if (Quaternion.Angle(cameraPivot.localRotation, destination) < _angleTolerance) {
                     _playerSwiped = true;
                 }
             }
@@ -1466,10 +1465,9 @@ namespace Tutorial {
             }
         }
 
-        private void MoveBlock ( int index = -2 ) {
+        private void MoveBlock ( int yShift = -2 ) {
 
-            V3Int moveTo = new V3Int(0, index, 0);
-            GMI.currentBlock.Move(moveTo, true);
+            GMI.currentBlock.Move(new V3Int(0, yShift, 0), true);
         }
 
         private void ToggleBlockRotation ( bool trigger ) {
@@ -1490,8 +1488,7 @@ namespace Tutorial {
 
             foreach (Button button in GMI.buttonListForTutorialArrows) {
 
-                var arrow = button.gameObject;
-                arrow.SetActive(toggle);
+                button.gameObject.SetActive(toggle);
             }
         }
 
@@ -1752,9 +1749,7 @@ namespace Tutorial {
         }
 
         private void FadeParentGameObjectisActive ( bool targetValue ) {
-            var targetValueInt = targetValue ? 1 : 0;
-
-            _slideParentRectTransform.GetComponent<Image>( ).DOFade(targetValueInt, _slideAppearDuration / 2);
+            _slideParentRectTransform.GetComponent<Image>( ).DOFade(targetValue ? 1 : 0, _slideAppearDuration / 2);
         }
 
         public void DestroyFlowBlock ( ) {
@@ -1948,8 +1943,7 @@ namespace Tutorial {
         #region CHANGING PARENT
         private void CheckAndChangeParentPos ( SlidesClass target ) {
             _slideParentRectTransform.DOMoveY(_slideParentDestinationTransformsArray[(int)target.ParentSlidePositionDestination].position.y, target.ParentSlideHeightMoveDuration).SetEase(target.ParentSlideMoveAnimationCurve);
-            var buttonRectTransform = _tutorialUiParent;
-            buttonRectTransform.DOAnchorPosY(target.UiParentPosition, target.ParentSlideHeightMoveDuration).SetEase(target.ParentSlideMoveAnimationCurve);
+            _tutorialUiParent.DOAnchorPosY(target.UiParentPosition, target.ParentSlideHeightMoveDuration).SetEase(target.ParentSlideMoveAnimationCurve);
         }
 
         private void CheckAndChangeParentHeight ( SlidesClass target, Action onComplete = null ) {
@@ -1991,8 +1985,7 @@ namespace Tutorial {
 
         private void SlideScaleAppear ( SlidesClass target ) {
 
-            var animScaleAppear = _slideAppearScale;
-            target.SlideGameObject.transform.DOScale(animScaleAppear, _slideAppearDuration).SetDelay(target.ParentSlideTweenDelay).OnStart(( ) => {
+            target.SlideGameObject.transform.DOScale(_slideAppearScale, _slideAppearDuration).SetDelay(target.ParentSlideTweenDelay).OnStart(( ) => {
                 CheckAndChangeParentPos(target);
                 CheckAndChangeParentHeight(target);
                 AppearFrom((RectTransform)target.SlideGameObject.transform);
@@ -2003,9 +1996,7 @@ namespace Tutorial {
 
         private void SlideScaleDisappear ( SlidesClass target, Action onCompleteAction ) {
 
-            var animScaleDisappear = _slideDisappearScale;
-
-            target.SlideGameObject.transform.DOScale(animScaleDisappear, _slideAppearDuration).OnStart(( ) => {
+            target.SlideGameObject.transform.DOScale(_slideDisappearScale, _slideAppearDuration).OnStart(( ) => {
                 DisappearTo((RectTransform)target.SlideGameObject.transform);
             })
 
@@ -2132,9 +2123,7 @@ namespace Tutorial {
 
             Vector3 currentScreenSpacePos = (uiPoint ? _canvasCamera : _mainCam).WorldToScreenPoint(v3PathPoint);
             var point = new Vector3(currentScreenSpacePos.x, currentScreenSpacePos.y, 0.5f);
-            var currentWorldSpacePos = _canvasCamera.ScreenToWorldPoint(point);
-
-            return currentWorldSpacePos;
+            return _canvasCamera.ScreenToWorldPoint(point);
         }
 
         private void GameControlsVisualPointerToolPath ( ) {
@@ -2800,9 +2789,7 @@ namespace Tutorial {
 
         #region CONTROLS HIGHLIGHT METHODS
         private void ControlsHighlightingChangeProgressBarFill ( bool inOut ) {
-            var targetValueFloat = inOut ? _uiHighlightProgressBarInProgress : _uiHighlightProgressBarOutProgress;
-
-            DOTween.To(( ) => _uiHighlightProgressBarImage.fillAmount, ( float value ) => _uiHighlightProgressBarImage.fillAmount = value, targetValueFloat, _slideAppearDuration);
+            DOTween.To(( ) => _uiHighlightProgressBarImage.fillAmount, ( float value ) => _uiHighlightProgressBarImage.fillAmount = value, inOut ? _uiHighlightProgressBarInProgress : _uiHighlightProgressBarOutProgress, _slideAppearDuration);
         }
 
         private void ControlsHighlightingAnimInit ( ) {
@@ -2859,11 +2846,9 @@ namespace Tutorial {
                     break;
                 }
 
-                var targetTransformWithText = target;
+                int targetSiblingIndex = target.UiHighlightTargetTransform.GetSiblingIndex();
 
-                int targetSiblingIndex = targetTransformWithText.UiHighlightTargetTransform.GetSiblingIndex();
-
-                targetTransformWithText.UiHighlightTextGameObject.SetActive(true);
+                target.UiHighlightTextGameObject.SetActive(true);
                 _uiHighlightBlackoutCurtainTransform.SetSiblingIndex(targetSiblingIndex + _uiHighlightSiblingOffset);
 
                 yield return new WaitForSeconds(_uiHighlightOnStepWaitTime);

@@ -36,9 +36,8 @@ namespace UI {
         protected bool AllowRating {
             get {
                 var menuController = MenuController.Instance;
-                bool allow = GameValues.ChallengeLevelsCompleted >= menuController.LevelNeedToRate
-                             || GameValues.BestScoreClassic >= menuController.ScoreNeededToRate;
-                return allow;
+                return GameValues.ChallengeLevelsCompleted >= menuController.LevelNeedToRate
+                       || GameValues.BestScoreClassic >= menuController.ScoreNeededToRate;
             }
         }
 

@@ -5,10 +5,10 @@ using Blocks;
 /// </summary>
 public class CellStructure
 {
-    public BlockPart OneHalv; //the cube standing in this cell, null when the cell is empty
+    public BlockPart Part; //the cube standing in this cell, null when the cell is empty
 
     public BlockPart GetCell()
     {
-        return OneHalv;
+        return Part;
     }
 }

@@ -70,7 +70,7 @@ namespace Blocks
         public void WriteBlockPartIntoFieldArr(V3Int fieldIndex)
         {
             CellStructure cell = GetCellStructure(fieldIndex + IndexOffset);
-            if (cell != null) cell.OneHalv = this;
+            if (cell != null) cell.Part = this;
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Blocks
         public void ResetBlockPartFromFieldArr(V3Int fieldIndex)
         {
             CellStructure cell = GetCellStructure(fieldIndex + IndexOffset);
-            if (cell != null && cell.OneHalv == this) cell.OneHalv = null;
+            if (cell != null && cell.Part == this) cell.Part = null;
         }
 
         #endregion

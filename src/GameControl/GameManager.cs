@@ -338,7 +338,7 @@ namespace GameControl
         private bool DropBlockBtnPressed = false;
         private int currentHighBlock;
         private int maxHighOfBlock;
-        private int destroyedCountOfBlock;
+        private int layersClearedThisTurn;
 
         [HideInInspector] public bool IsDestroy5LevelOnBottom = false;
         [HideInInspector] public Transform StartCameraTransform;
@@ -592,7 +592,7 @@ namespace GameControl
 
         private float _offset;
         private float power = 0;
-        private bool powerFlag = false;
+        private bool powerFalling = false;
         private bool strenghtFlag = false;
 
         private Material idleAnimMatInst;
@@ -642,7 +642,7 @@ namespace GameControl
 
         /// <summary>
         /// Reading this property changes state. When currentHighBlock is higher, it becomes the new
-        /// maximum. Otherwise every read subtracts destroyedCountOfBlock again. For example, with
+        /// maximum. Otherwise every read subtracts layersClearedThisTurn again. For example, with
         /// max 6 and 2 destroyed, the first read gives 4 and the second gives 2. Read it once per
         /// decision.
         /// </summary>
@@ -657,9 +657,9 @@ namespace GameControl
                 }
                 else
                 {
-                    // destroyedCountOfBlock is zeroed at the end of each placement cycle, so
+                    // layersClearedThisTurn is zeroed at the end of each placement cycle, so
                     // repeated reads between cycles are stable only after that reset.
-                    maxHighOfBlock -= destroyedCountOfBlock;
+                    maxHighOfBlock -= layersClearedThisTurn;
                     return maxHighOfBlock;
                 }
             }
@@ -709,7 +709,7 @@ namespace GameControl
         {
             HP = hp;
 
-            HpImages.ForEach(hp_ => hp_.DOFade(0, 0));
+            HpImages.ForEach(hpImage => hpImage.DOFade(0, 0));
             for (int i = hp - 1; i >= 0; i--)
             {
                 HpImages[i].DOFade(1, 0);
@@ -1295,7 +1295,7 @@ namespace GameControl
             IdleAnimMatInst.DOOffset(new Vector2(0, _offset), 0f);//MAIN BLOCK IDLE ANIM
 
             //MAIN OFFSET CONTROL
-            if (!powerFlag)
+            if (!powerFalling)
             {
                 power += Random.Range(animationsSetting.Idl_minRndMKGlowPower, animationsSetting.Idl_maxRndMKGlowPower);
             }
@@ -1304,9 +1304,9 @@ namespace GameControl
             
             if (power >= 5.0f)
             {
-                powerFlag = true;
+                powerFalling = true;
             }
-            if (powerFlag)
+            if (powerFalling)
             {
                 power -= Random.Range(animationsSetting.Idl_minRndMKGlowPower, animationsSetting.Idl_maxRndMKGlowPower);
             }
@@ -1314,7 +1314,7 @@ namespace GameControl
             if(power <= 0)
             {
                 power = 0;
-                powerFlag = false;
+                powerFalling = false;
             }
         }
 
@@ -1704,7 +1704,7 @@ namespace GameControl
 
                     tile.transform.localScale = blockPartScaleFactorV3;
 
-                    FloorTile script = tile.GetComponent<FloorTile>();
+                    FloorTile floorTile = tile.GetComponent<FloorTile>();
                     tile.gameObject.layer = LayerMask.NameToLayer(layers.FloorLayer);
 
                     localZ += BlockPartScaleFactor; 
@@ -1716,11 +1716,11 @@ namespace GameControl
                         // from the config matrix.
                         if (IsGameLoad)
                         {
-                            script.Paint(GameProgress.SaveDataChallengeMode.FloorInformationArr[i, j]?.Color ?? COLORS.None);
+                            floorTile.Paint(GameProgress.SaveDataChallengeMode.FloorInformationArr[i, j]?.Color ?? COLORS.None);
                         }
                         else
                         {
-                            script.Paint(levelConfig.ColorsMatrix[i].List[j]);
+                            floorTile.Paint(levelConfig.ColorsMatrix[i].List[j]);
                         }
                     }
                     else
@@ -1728,7 +1728,7 @@ namespace GameControl
                         tile.GetComponent<MeshRenderer>().material = ClassicFloorMaterial;
                     }
 
-                    floorArr[i, j] = script;
+                    floorArr[i, j] = floorTile;
                 }
 
                 startX += BlockPartScaleFactor;
@@ -1848,11 +1848,11 @@ namespace GameControl
                     currentBlock.CheckBlockPlacement();
 
                 // Layers destroy and calculate
-                int previousDestroyedBlocksCount = DestroyedLayersAmount;
+                int previousDestroyedLayersAmount = DestroyedLayersAmount;
 
                 yield return DestroyLayer();
 
-                int destroyedCount = DestroyedLayersAmount - previousDestroyedBlocksCount;
+                int destroyedCount = DestroyedLayersAmount - previousDestroyedLayersAmount;
 
                 SumTotalScoreForDestoyedLayer(destroyedCount);
 
@@ -1868,7 +1868,7 @@ namespace GameControl
                 }
                 layerDestroyed = false;
                 hpDeducted = false;
-                destroyedCountOfBlock = destroyedCount;
+                layersClearedThisTurn = destroyedCount;
                 // This stores the height as a count of layers: a top part at index 4 gives 5. With
                 // no part left, it counts as 1.
                 currentHighBlock = highestPart == null ? 1 : highestPart.GetGlobalIndex().y + 1;
@@ -1927,7 +1927,7 @@ namespace GameControl
 
                 // Prepare next iteration
                 DropBlockBtnPressed = false;
-                destroyedCountOfBlock = 0;
+                layersClearedThisTurn = 0;
 
                 _turns++;
                 SliderInStartPosition();
@@ -1975,7 +1975,7 @@ namespace GameControl
             Score += currentBlock.GetScore();
             GameOverManager.SaveScores(Score);
             currentBlock.ScoreIsCounted = true;
-            ScoreEffect delayedAction = Instantiate(scoreEffectPrefab).GetComponent<ScoreEffect>();
+            ScoreEffect scoreEffect = Instantiate(scoreEffectPrefab).GetComponent<ScoreEffect>();
             Vector3 pos = Vector3.zero;
             foreach (BlockPart part in currentBlock.blockParts)
             {
@@ -1990,14 +1990,14 @@ namespace GameControl
             {
                 showPos.y = highestPart.transform.position.y;
             }
-            delayedAction.Init(showPos, currentBlock.GetScore());
+            scoreEffect.Init(showPos, currentBlock.GetScore());
         }
 
         private void ToggleClassicIntenseMusic()
         {
             // This read can lower maxHighOfBlock, so the comparison on the next line uses the
             // value after that adjustment.
-            bool lessThan5 = HighestBlockIndex <= maxCountLayersToMakeSoundIntense;
+            bool atOrBelowIntenseHeight = HighestBlockIndex <= maxCountLayersToMakeSoundIntense;
             
             // The two thresholds give hysteresis. Intense music starts once the stored maximum
             // exceeds the limit, and the level track returns only when the height drops to the
@@ -2023,7 +2023,7 @@ namespace GameControl
             {
                 OffShadowLayer();
 
-                if (lessThan5)
+                if (atOrBelowIntenseHeight)
                 {
                     if (intenseAS != null)
                     {
@@ -2099,9 +2099,9 @@ namespace GameControl
             }
         }
 
-        private void FadeInShadowLayer(MeshRenderer[] blockList)
+        private void FadeInShadowLayer(MeshRenderer[] renderers)
         {
-            foreach (MeshRenderer renderer in blockList)
+            foreach (MeshRenderer renderer in renderers)
             {
                 renderer.material.DOFade(0.25f, durationOfFadeShadowLayer);
             }
@@ -2111,9 +2111,9 @@ namespace GameControl
         /// The renderers fade first and the parent is disabled after the fade time, so the fade is
         /// visible.
         /// </summary>
-        private IEnumerator FadeOutShadowLayer(MeshRenderer[] blockList)
+        private IEnumerator FadeOutShadowLayer(MeshRenderer[] renderers)
         {
-            foreach (MeshRenderer renderer in blockList)
+            foreach (MeshRenderer renderer in renderers)
             {
                 renderer.material.DOFade(0f, durationOfFadeShadowLayer);
             }
@@ -2295,9 +2295,9 @@ namespace GameControl
         //Destroy Layers
         public IEnumerator DestroyLayer()
         {
-            // cntList gathers the parts of one layer at a time and is cleared after each layer, so
+            // layerParts gathers the parts of one layer at a time and is cleared after each layer, so
             // a full layer never counts parts from another layer.
-            List<BlockPart> cntList = new List<BlockPart>();
+            List<BlockPart> layerParts = new List<BlockPart>();
             List<int> destroyLayerNumbers = new List<int>();
 
             for (var i = 0; i < FieldArr.GetLength(1); i++)
@@ -2308,7 +2308,7 @@ namespace GameControl
                     {
                         if ((FieldArr[j, i, k] != null) && (FieldArr[j, i, k].GetCell() != null))
                         {
-                            cntList.Add(FieldArr[j, i, k].GetCell());
+                            layerParts.Add(FieldArr[j, i, k].GetCell());
 
                         }
                     }
@@ -2317,7 +2317,7 @@ namespace GameControl
                 // A layer is full when it holds one part per real floor cell. For example, a 5x5
                 // grid with 3 holes in the floor needs 22 parts. CountOfEmptyCells must therefore
                 // count each hole exactly once.
-                if (cntList.Count == FieldArr.GetLength(0) * FieldArr.GetLength(2) - CountOfEmptyCells)
+                if (layerParts.Count == FieldArr.GetLength(0) * FieldArr.GetLength(2) - CountOfEmptyCells)
                 {
                     DestroyedLayersAmount++;
                     layerDestroyed = true;
@@ -2327,17 +2327,17 @@ namespace GameControl
                     AudioPlayer.Instance.PlaySound_LayerClearing();
 
                     //Destroy layer
-                    List<BlockPart> blockToDestroyList = new List<BlockPart>();
-                    foreach (var item in cntList)
+                    List<BlockPart> partsToDestroy = new List<BlockPart>();
+                    foreach (var item in layerParts)
                     {
                         item.Block.countOfChild--;
                         item.Block.CanSort = true;
                         // Each part is detached from the field before its animation starts, so the
                         // falling pass below sees these cells as empty.
                         item.ResetBlockPartFromFieldArr(item.Block.FieldIndex);
-                        blockToDestroyList.Add(item);
+                        partsToDestroy.Add(item);
                     }
-                    blockToDestroyList.ForEach(part => part.DestroyAnim());
+                    partsToDestroy.ForEach(part => part.DestroyAnim());
 
                     // Destroy animation
                     AnimationsSetting _as = animationsSetting;
@@ -2400,7 +2400,7 @@ namespace GameControl
                     #endregion
                 }
 
-                cntList.Clear();
+                layerParts.Clear();
             }
 
             // The wait equals the longest destroy animation, its delay plus its maximum random
@@ -2458,7 +2458,7 @@ namespace GameControl
                         fieldArr[X, newLayer, Z] = fieldArr[X, Y, Z];
                         fieldArr[X, Y, Z] = new CellStructure();
 
-                        BlockPart bp = fieldArr[X, newLayer, Z].OneHalv;
+                        BlockPart bp = fieldArr[X, newLayer, Z].Part;
 
                         if (bp == null)
                         {
@@ -2632,9 +2632,9 @@ namespace GameControl
         /// This vibrates only when the mute flag is false. Each pulse waits for its own length plus
         /// the gap: 50 ms plus a 100 ms gap is 0.15 s.
         /// </summary>
-        private IEnumerator VibrateCertainNumberTimes(int numberOfVibrate, bool soundOn)
+        private IEnumerator VibrateCertainNumberTimes(int numberOfVibrate, bool isMuted)
         {
-            if (!soundOn)
+            if (!isMuted)
             {
                 int i = 0;
                 while (i < numberOfVibrate)
@@ -2658,17 +2658,17 @@ namespace GameControl
         /// </summary>
         private IEnumerator ShakeCamera()
         {
-            CameraShakeInstance c = CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeIn, fadeOut);
-            c.PositionInfluence = posInf;
-            c.RotationInfluence = rotInf;
+            CameraShakeInstance shake = CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeIn, fadeOut);
+            shake.PositionInfluence = posInf;
+            shake.RotationInfluence = rotInf;
 
-            yield return new WaitUntil(() => c.CurrentState == CameraShakeState.Inactive);
+            yield return new WaitUntil(() => shake.CurrentState == CameraShakeState.Inactive);
 
-            CameraShakeInstance cs = CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeIn, fadeOut);
-            cs.PositionInfluence = -1.0f * posInf;
-            cs.RotationInfluence = -1.0f * rotInf;
+            CameraShakeInstance mirroredShake = CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeIn, fadeOut);
+            mirroredShake.PositionInfluence = -1.0f * posInf;
+            mirroredShake.RotationInfluence = -1.0f * rotInf;
 
-            yield return new WaitUntil(() => cs.CurrentState == CameraShakeState.Inactive);
+            yield return new WaitUntil(() => mirroredShake.CurrentState == CameraShakeState.Inactive);
 
             CameraShaker.Instance.ReturnCameraToStartPositionAndRotation();
         }
@@ -2718,7 +2718,7 @@ namespace GameControl
                             if (bpDown == null)
                             {
                                 bp.ResetBlockPartFromFieldArr(bp.Block.FieldIndex);
-                                fieldArr[X, i, Z].OneHalv = bp;
+                                fieldArr[X, i, Z].Part = bp;
 
                                 V3Int localIndex = bp.IndexOffset;
                                 localIndex.y--;
@@ -2894,7 +2894,7 @@ namespace GameControl
             RandBlockParameters pastRandBlockPars = btn_script.LastTurnRandBlockPars;
             RandBlockParameters currRandBlockPars = btn_script.CurrentRandBlockPars;
 
-            Blocks.Block blockPrefabR;
+            Blocks.Block blockPrefab;
 
             // There are three sources. The first is a fresh weighted pick, or after a load the
             // saved prefab for the first menu only. The second is a forced prefab. The third is a
@@ -2904,25 +2904,25 @@ namespace GameControl
                 // FirstLaunchAfterLoading is set only after the first menu is built, so only that
                 // first menu reuses the saved pieces.
                 if (IsGameLoad && !FirstLaunchAfterLoading)
-                    blockPrefabR = currRandBlockPars.BlockPrefab;
+                    blockPrefab = currRandBlockPars.BlockPrefab;
                 else
-                    blockPrefabR = PickWeightedRandomBlockPrefab();
+                    blockPrefab = PickWeightedRandomBlockPrefab();
 
-                currRandBlockPars.BlockPrefab = blockPrefabR;
+                currRandBlockPars.BlockPrefab = blockPrefab;
             }
             else if (needBlockPrefab != null)
             {
-                blockPrefabR = needBlockPrefab;
+                blockPrefab = needBlockPrefab;
             }
             else
             {
-                blockPrefabR = pastRandBlockPars.BlockPrefab;
+                blockPrefab = pastRandBlockPars.BlockPrefab;
                 currRandBlockPars.BlockPrefab = pastRandBlockPars.BlockPrefab;
             }
 
-            Blocks.Block block = Instantiate(blockPrefabR);
-            _currentPrefabs.Add(blockPrefabR);
-            btn_script.SpawnPrefab = blockPrefabR;
+            Blocks.Block block = Instantiate(blockPrefab);
+            _currentPrefabs.Add(blockPrefab);
+            btn_script.SpawnPrefab = blockPrefab;
 
             block.InitializeBlockParts(true);
 
@@ -3408,10 +3408,10 @@ namespace GameControl
             if (nextLevelCanvas != null)
                 return;
 
-            AudioPlayer a = AudioPlayer.Instance;
+            AudioPlayer audioPlayer = AudioPlayer.Instance;
 
-            if (a != null)
-                a.PlaySound_ClickBtn();
+            if (audioPlayer != null)
+                audioPlayer.PlaySound_ClickBtn();
             if (!isPaused)
             {
                 isPaused = true;
@@ -3446,8 +3446,8 @@ namespace GameControl
                     }
                 }
 
-                if (a != null)
-                    pauseMenuAS = a.PlayBGSound_PauseMenu();
+                if (audioPlayer != null)
+                    pauseMenuAS = audioPlayer.PlayBGSound_PauseMenu();
 
                 Debug.Log("Pause");
             }
@@ -3593,7 +3593,7 @@ namespace GameControl
                             continue;
                         }
 
-                        BlockPart bp = FieldArr[X, Y, Z].OneHalv;
+                        BlockPart bp = FieldArr[X, Y, Z].Part;
 
                         if (bp == null)
                         {
@@ -3647,7 +3647,7 @@ namespace GameControl
                             continue;
                         }
 
-                        BlockPart bp = FieldArr[X, Y, Z].OneHalv;
+                        BlockPart bp = FieldArr[X, Y, Z].Part;
 
                         if (bp == null)
                         {

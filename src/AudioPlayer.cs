@@ -206,7 +206,7 @@ public class AudioPlayer : MonoBehaviour
 		aso.clip = ac;
 		aso.mute = !isSoundEnabled;
 
-		bool destroyAS = false;
+		bool sourceDestroyed = false;
 		if (spp != null)
 		{
 			if (spp.delayBeforePlaying == 0)
@@ -219,12 +219,12 @@ public class AudioPlayer : MonoBehaviour
 			// A limit of zero or less makes the loop above destroy the new source as well, so no
 			// cleanup coroutine is started for it.
 			if (spp.maxSimultaneousInstancesAmount <= 0)
-				destroyAS = true;
+				sourceDestroyed = true;
 		}
 		else
 			aso.Play();
 
-		if (!destroyAS)
+		if (!sourceDestroyed)
 			StartCoroutine(DestroyGOAfterPlayingAudioClip(aso));
 	}
 

@@ -83,13 +83,13 @@ public class DebugWindow : MonoBehaviour
         }
 
 
-        var taggetString = debugLetterStyle.GetTextWrappedInTag();
+        var taggedString = debugLetterStyle.GetTextWrappedInTag();
 
         // The separator goes only between entries, never before the first one.
         if ( !string.IsNullOrEmpty( debugWindowText.text ) )
             debugWindowText.text += splitSymbol;
 
-        debugWindowText.text += taggetString;
+        debugWindowText.text += taggedString;
         }
 
     public void Write( string targetString )

@@ -55,12 +55,12 @@ public class SliderHandle : MonoBehaviour, IPointerDownHandler
 
         for (int i = 0; i < cntOfElement; i++)
         {
-            GameObject temp = Instantiate(fillPrefab, area);
-            temp.GetComponent<RectTransform>().sizeDelta =
-                new Vector2(temp.GetComponent<RectTransform>().sizeDelta.x,
+            GameObject fillBlock = Instantiate(fillPrefab, area);
+            fillBlock.GetComponent<RectTransform>().sizeDelta =
+                new Vector2(fillBlock.GetComponent<RectTransform>().sizeDelta.x,
                 heightOfBlockElement);
 
-            blockSliderList.Add(temp.GetComponent<Image>());
+            blockSliderList.Add(fillBlock.GetComponent<Image>());
         }
 
         // Fired only after both scale marks and fill blocks exist, so listeners can rely on them.
@@ -209,7 +209,7 @@ public class SliderHandle : MonoBehaviour, IPointerDownHandler
     {
         bool isNotFinded = false;
         int i = -1;
-        int returnInt = 0;
+        int steps = 0;
         while (isNotFinded == false)
         {
             if (bp.CanBeMoved(new V3Int(0, i, 0), bp.Block.FieldIndex) == false)
@@ -219,10 +219,10 @@ public class SliderHandle : MonoBehaviour, IPointerDownHandler
             else
             {
                 i--;
-                returnInt++;
+                steps++;
             }
         }
-        return returnInt;
+        return steps;
     }
 
     /// <summary>

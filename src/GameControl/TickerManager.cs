@@ -53,7 +53,7 @@ namespace GameControl
         {
             _subscription?.Dispose();
         }
-        public void LaunchTicker(string target)
+        public void LaunchTicker(string message)
         {
             // Tickers are dropped during game over unless this instance opts in with
             // EvenAfterGameOver.
@@ -62,7 +62,7 @@ namespace GameControl
                 return;
             }
 
-            _tickerMeshProUgui.text = target;
+            _tickerMeshProUgui.text = message;
             AnimationTween();
         }
         /// <summary>

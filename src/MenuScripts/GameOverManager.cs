@@ -105,11 +105,11 @@ namespace MenuScripts
         private Vector2 _creditsStoreStartAnchoredPos;
         private Vector2 _creditsStoreEndAnchoredPos;
         private bool _creditStoreIsDisplayed;
-        private bool _timeIsOut;
+        private bool _levelTimeRanOut;
         private bool _blockIsAboveBorder;
         private bool _blocksAreOver;
         private bool _lifeEnded;
-        private bool _timerRanOut;
+        private bool _continueTimerRanOut;
         /// <summary>
         /// Starts at -1 so the first Update always writes the balance label, even when the balance
         /// is zero.
@@ -197,7 +197,7 @@ namespace MenuScripts
         {
             // A run-out timer is never restarted, and the timer stays paused while the store panel
             // is open.
-            if (_timerRanOut || _creditStoreIsDisplayed)
+            if (_continueTimerRanOut || _creditStoreIsDisplayed)
             {
                 return;
             }
@@ -208,7 +208,7 @@ namespace MenuScripts
         {
             // The timer also stays paused while the ad reward popup is showing, so returning to
             // the app doesn't let the countdown run behind it.
-            if (_timerRanOut || _creditStoreIsDisplayed || PopUpManager.Instance.AdRewardPopupActive)
+            if (_continueTimerRanOut || _creditStoreIsDisplayed || PopUpManager.Instance.AdRewardPopupActive)
             {
                 return;
             }
@@ -238,7 +238,7 @@ namespace MenuScripts
                 FadeOutContinueButton();
                 // Once set, this flag is never cleared in this class. CheckTimer then keeps the
                 // pay button disabled every frame.
-                _timerRanOut = true;
+                _continueTimerRanOut = true;
             });
         }
 
@@ -264,7 +264,7 @@ namespace MenuScripts
 
         private void CheckTimer()
         {
-            if (_timerRanOut)
+            if (_continueTimerRanOut)
             {
                 payToContinueBtn.interactable = false;
             }
@@ -374,7 +374,7 @@ namespace MenuScripts
             GMI._grayscaleCameraEffect.enabled = false;
             // Several of these flags can be set at once, and each grants its own remedy in a
             // single payment.
-            if (_timeIsOut)
+            if (_levelTimeRanOut)
             {
                 Add30Secs();
             }
@@ -520,7 +520,7 @@ namespace MenuScripts
         /// </summary>
         public void Time_Out()
         {
-            _timeIsOut = true;
+            _levelTimeRanOut = true;
             normalBtnsGO.SetActive(true);
             NecessaryPayment = LostPayment;
         }

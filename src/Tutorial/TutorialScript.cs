@@ -122,7 +122,7 @@ namespace Tutorial {
         private Transform _parentForBackBtnInLastSlide3ON2;
         [SerializeField]
         private Transform _parentForBackBtnInLastSlideDefault;
-        private Vector3 startPosOfUIBtnLeft;
+        private Vector3 _uiControlButtonsStartPos;
 
         //CLASSIC TUTORIAL //SLIDE 1 FIELDS
         [SerializeField]
@@ -679,7 +679,7 @@ namespace Tutorial {
 
         private bool _releasedDrag = true;
         private bool _isLastSlideActive = false;
-        private bool _isCompleteOneTimeNow = false;
+        private bool _lastSlideArrowsSpawned = false;
         private bool _blockPlaced;
         private bool _blockSpawned;
         private bool _positionEqual;
@@ -1596,9 +1596,9 @@ namespace Tutorial {
             _pointerHandAnimator.Play("tutorial_fingerCircle");
         }
 
-        private void SwitchDotLight ( int index ) {
+        private void SwitchDotLight ( int litDotCount ) {
 
-            if (index < 0 || index > _lighersClassesList.Count) {
+            if (litDotCount < 0 || litDotCount > _lighersClassesList.Count) {
                 Debug.LogWarning("TutorialScript:: SwitchDotLight() - Invalid index passed");
                 return;
             }
@@ -1608,7 +1608,7 @@ namespace Tutorial {
                 item.ChangeFade(false);
             }
 
-            for (int i = 0; i < index; i++) {
+            for (int i = 0; i < litDotCount; i++) {
 
                 _lighersClassesList[i].ChangeFade(true);
             }
@@ -1748,7 +1748,7 @@ namespace Tutorial {
                 );
         }
 
-        private void FadeParentGameObjectisActive ( bool targetValue ) {
+        private void FadeSlideParent ( bool targetValue ) {
             _slideParentRectTransform.GetComponent<Image>( ).DOFade(targetValue ? 1 : 0, _slideAppearDuration / 2);
         }
 
@@ -2026,7 +2026,7 @@ namespace Tutorial {
 
         #region YOUR GOAL METHODS
         private void YourGoalInit ( ) {
-            FadeParentGameObjectisActive(true);
+            FadeSlideParent(true);
             _yourGoalPrefabsParent.SetActive(true);
             SlideScaleAppear(_slidesArray[(int)_currentClassicTutorialStep]);
             StartCoroutine(BlocksAppears( ));
@@ -2059,7 +2059,7 @@ namespace Tutorial {
 
         #region GAME CONTROLS METHODS
         private void GameControlsAnimInit ( ) {
-            FadeParentGameObjectisActive(true);
+            FadeSlideParent(true);
             _gameControlsPrefabsParent.SetActive(true);
             SlideScaleAppear(_slidesArray[(int)_currentClassicTutorialStep]);
             _gameControlsShapePrefabGameObject.SetActive(true);
@@ -2169,7 +2169,7 @@ namespace Tutorial {
         #region RIGHT DECISION METHODS
 
         private void RightDecisionAnimInit ( ) {
-            FadeParentGameObjectisActive(true);
+            FadeSlideParent(true);
             _rightDecisionPrefabsParent.SetActive(true);
             SlideScaleAppear(_slidesArray[(int)_currentClassicTutorialStep]);
             _rightDecisionShapePrefabGameObject.SetActive(true);
@@ -2303,7 +2303,7 @@ namespace Tutorial {
         }
 
         private void ScoringAnimInit ( ) {
-            FadeParentGameObjectisActive(true);
+            FadeSlideParent(true);
             _scoringStepsPrefabsParent.SetActive(true);
             SlideScaleAppear(_slidesArray[(int)_currentClassicTutorialStep]);
             _scoringShapePrefabGameObject.SetActive(true);
@@ -2403,7 +2403,7 @@ namespace Tutorial {
 
         #region GAME OVER METHODS
         private void GameOverAnimInit ( ) {
-            FadeParentGameObjectisActive(true);
+            FadeSlideParent(true);
             _gameOverPrefabsParent.SetActive(true);
             SlideScaleAppear(_slidesArray[(int)_currentClassicTutorialStep]);
             UnspawnAllShapes( );
@@ -2508,7 +2508,7 @@ namespace Tutorial {
             _uiClassicHighlightBlackoutCurtainTransform.gameObject.SetActive(true);
 
             _uiClassicHighlightBlackoutCurtainImage.DOFade(_uiClassicHighlightCurtainInitFade, _uiClassicHighlightCurtainFadeDuration);
-            FadeParentGameObjectisActive(true);
+            FadeSlideParent(true);
             SlideScaleAppear(_slidesArray[(int)_currentClassicTutorialStep]);
         }
 
@@ -2565,7 +2565,7 @@ namespace Tutorial {
         #region FINAL TIPS METHODS
         private void FinalTipsInit ( ) {
             SlideScaleAppear(_slidesArray[(int)_currentClassicTutorialStep]);
-            FadeParentGameObjectisActive(true);
+            FadeSlideParent(true);
             _finalTipsInitDone = true;
             SwitchControlsButtonsFade(false);
             _tutorialPlayButton.gameObject.SetActive(true);
@@ -2614,7 +2614,7 @@ namespace Tutorial {
 
         #region TUTORIAL REWARD METHODS
         private void SetTutorialReward ( ) {
-            FadeParentGameObjectisActive(false);
+            FadeSlideParent(false);
             _rewardPopUpGameObject.SetActive(true);
             _blueCurtainGameObject.SetActive(true);
 
@@ -2694,7 +2694,7 @@ namespace Tutorial {
 
         #region CHALLENGE RULES METHODS
         private void ChallengeRulesAnimInit ( ) {
-            FadeParentGameObjectisActive(true);
+            FadeSlideParent(true);
             _challengeRulesPrefabsParent.SetActive(true);
             SlideScaleAppear(_challengeSlidesArray[(int)_currentChallengeTutorialStep]);
             ChallengeRulesUnspawnAllShapes( );
@@ -2806,7 +2806,7 @@ namespace Tutorial {
             _uiHighlightBlackoutCurtainTransform.gameObject.SetActive(true);
 
             _uiHighlightBlackoutCurtainImage.DOFade(_uiHighlightCurtainInitFade, _uiHighlightCurtainFadeDuration);
-            FadeParentGameObjectisActive(false);
+            FadeSlideParent(false);
             SlideScaleAppear(_challengeSlidesArray[(int)_currentChallengeTutorialStep]);
 
             SwitchControlsButtonsFade(false);
@@ -2904,8 +2904,8 @@ namespace Tutorial {
         private List<GameObject> ActionInLastSlideInChallengeTutorial ( ) {
             GameObject leftArrow = Instantiate(_pointerArrowPrefabLeft, _leftArrowPos);
             GameObject rightArrow = Instantiate(_pointerArrowPrefabRight, _rightArrowPos);
-            _uiControlLeftButton.GetComponent<RectTransform>( ).localPosition = CheckAspectRatio( ).localPosition;
-            _isCompleteOneTimeNow = true;
+            _uiControlLeftButton.GetComponent<RectTransform>( ).localPosition = GetLastSlideBackBtnParent( ).localPosition;
+            _lastSlideArrowsSpawned = true;
 
             List<GameObject> listGO = new List<GameObject>();
             listGO.Add(leftArrow);
@@ -2922,17 +2922,17 @@ namespace Tutorial {
             }
         }
 
-        private IEnumerator OnOffButtons ( bool trigger1, bool trigger2 ) {
+        private IEnumerator OnOffButtons ( bool activeFirst, bool activeAfterDelay ) {
 
-            _uiControlLeftButton.gameObject.SetActive(trigger1);
-            _uiControlRightButton.gameObject.SetActive(trigger1);
-            _challengeBtnPlay.gameObject.SetActive(trigger1);
+            _uiControlLeftButton.gameObject.SetActive(activeFirst);
+            _uiControlRightButton.gameObject.SetActive(activeFirst);
+            _challengeBtnPlay.gameObject.SetActive(activeFirst);
 
             yield return new WaitForSeconds(_delayBetweenBtnInstantiate);
 
-            _uiControlLeftButton.gameObject.SetActive(trigger2);
-            _uiControlRightButton.gameObject.SetActive(trigger2);
-            _challengeBtnPlay.gameObject.SetActive(trigger2);
+            _uiControlLeftButton.gameObject.SetActive(activeAfterDelay);
+            _uiControlRightButton.gameObject.SetActive(activeAfterDelay);
+            _challengeBtnPlay.gameObject.SetActive(activeAfterDelay);
         }
 
         public void DestroyArrows ( ) {
@@ -2943,10 +2943,10 @@ namespace Tutorial {
                 StartCoroutine(OnOffButtons(false, true));
                 _uiControlLeftButton.GetComponent<RectTransform>( ).localPosition =
                         new Vector2(_uiControlLeftButton.GetComponent<RectTransform>( ).localPosition.x,
-                        startPosOfUIBtnLeft.y);
+                        _uiControlButtonsStartPos.y);
                 _uiControlRightButton.GetComponent<RectTransform>( ).localPosition =
                         new Vector2(_uiControlRightButton.GetComponent<RectTransform>( ).localPosition.x,
-                        startPosOfUIBtnLeft.y);
+                        _uiControlButtonsStartPos.y);
                 _isLastSlideActive = false;
             }
         }
@@ -2957,7 +2957,7 @@ namespace Tutorial {
             }
         }
 
-        private Transform CheckAspectRatio ( ) {
+        private Transform GetLastSlideBackBtnParent ( ) {
             if (_mainCam.aspect == 0.5625f) {
                 return _parentForBackBtnInLastSlide9ON16;
             }
@@ -2991,8 +2991,8 @@ namespace Tutorial {
                         break;
                     case ChallengeTutorialSteps.ChallengeModeRulesSecond:
                     case ChallengeTutorialSteps.ChallengeModeRulesThird:
-                        startPosOfUIBtnLeft = _uiControlRightButton.GetComponent<RectTransform>( ).localPosition;
-                        _isCompleteOneTimeNow = false;
+                        _uiControlButtonsStartPos = _uiControlRightButton.GetComponent<RectTransform>( ).localPosition;
+                        _lastSlideArrowsSpawned = false;
                         _uiControlLeftButton.enabled = true;
                         if (ChallengeRulesAnim( )) {
                             ChallengeRulesAnimEnd( );
@@ -3000,7 +3000,7 @@ namespace Tutorial {
                         break;
                     case ChallengeTutorialSteps.ChallengeModeUi:
                         _isLastSlideActive = true;
-                        if (!_isCompleteOneTimeNow) {
+                        if (!_lastSlideArrowsSpawned) {
                             _pointerArrowListGO = ActionInLastSlideInChallengeTutorial( );
                         }
                         if (ControlsHighlightingAnim( )) {

@@ -60,10 +60,10 @@ namespace UI
 			// only the remaining share of duration. With min 0.5, max 1.5, x 1.0 and duration 0.3,
 			// coef is 0.5 and the leg lasts 0.15 s.
 			var minMaxCoef = Mathf.InverseLerp(minScale, maxScale, transform.localScale.x);
-			var durationToMin = duration - minMaxCoef * duration;
+			var durationToMax = duration - minMaxCoef * duration;
 			// A leg still running from an earlier start is dropped, so only one loop scales.
 			_scalingEffect.Kill();
-			Scaling(maxTargetScale, durationToMin,
+			Scaling(maxTargetScale, durationToMax,
 					() => ToMinToMaxScaling(minTargetScale, maxTargetScale)
 				);
 		}
@@ -98,8 +98,8 @@ namespace UI
 			var lastScaleCoef = Mathf.InverseLerp(minScale, maxScale, transform.localScale.x);
 			var originalScaleCoef = Mathf.InverseLerp(minScale, maxScale, originalScale.x);
 			var scaleCoef = Mathf.Abs(lastScaleCoef - originalScaleCoef);
-			var originalDuration = duration * scaleCoef;
-			Scaling(originalScale, originalDuration, () => { });
+			var durationToOriginal = duration * scaleCoef;
+			Scaling(originalScale, durationToOriginal, () => { });
 		}
 
 		private void Scaling(Vector3 targetScale, float _duration, System.Action onCompleteAction)

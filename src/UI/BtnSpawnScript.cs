@@ -74,16 +74,16 @@ namespace UI
 			GMI.DestroyChooseMenuBlocks();
 			GMI.RememberSpawnButtonsLastTurnRandBlockPars();
 
-			var newObj = Instantiate<Block>(SpawnPrefab);
+			var newBlock = Instantiate<Block>(SpawnPrefab);
 			//新しいブロックの色をランダムにする
-			newObj.InitializeBlockParts(false);
+			newBlock.InitializeBlockParts(false);
 			// The copy takes the preview's Y-rotation count. The loop below applies it as that
 			// many index rotations around Y.
 			var randRotNum = Block.rndRotY;
-			newObj.rndRotY = randRotNum;
+			newBlock.rndRotY = randRotNum;
 
 
-			foreach (var part in newObj.blockParts)
+			foreach (var part in newBlock.blockParts)
 			{
 				// Parts get trigger colliders on the "SimpleBlock" layer. Triggers report overlaps
 				// without physical collision response.
@@ -93,22 +93,22 @@ namespace UI
 			}
 
 			//色を固定に
-			newObj.PaintBlock(Block.Color);
+			newBlock.PaintBlock(Block.Color);
 
 			for (int i = 0; i < randRotNum; i++)
 			{
-				newObj.RotateBlockPartsIndexes(new V3Int(0, 1, 0));
+				newBlock.RotateBlockPartsIndexes(new V3Int(0, 1, 0));
 			}
 
 			//fieldIndexに反映
-			newObj.FieldIndex = new V3Int(0, 0, 0);
+			newBlock.FieldIndex = new V3Int(0, 0, 0);
 
 			var lvConf = GMI.LevelConfig;
 
 			// The default start height is the field height plus the gap to the upper limit, so the
 			// block appears above the field.
 			var startPos = _hasCustomSpawnPos ? _customSpawnPos : new V3Int(lvConf.BlockStartX, lvConf.Height + lvConf.SpaceBetweenBlockAndUpperLimit, lvConf.BlockStartZ);
-			var posFound = newObj.PutIntoFieldStartPos(startPos);
+			var posFound = newBlock.PutIntoFieldStartPos(startPos);
 
 			// Fallback order is ±1 on X, ±1 on Z, then ±2 on X, ±2 on Z, and the first success
 			// wins. If all nine fail, only an error is logged and the block is still parented,
@@ -116,42 +116,42 @@ namespace UI
 			if (!posFound)
 			{
 				var testPos = startPos + new V3Int(1, 0, 0);
-				posFound = newObj.PutIntoFieldStartPos(testPos);
+				posFound = newBlock.PutIntoFieldStartPos(testPos);
 
 				if (!posFound)
 				{
 					testPos = startPos + new V3Int(-1, 0, 0);
-					posFound = newObj.PutIntoFieldStartPos(testPos);
+					posFound = newBlock.PutIntoFieldStartPos(testPos);
 
 					if (!posFound)
 					{
 						testPos = startPos + new V3Int(0, 0, 1);
-						posFound = newObj.PutIntoFieldStartPos(testPos);
+						posFound = newBlock.PutIntoFieldStartPos(testPos);
 
 						if (!posFound)
 						{
 							testPos = startPos + new V3Int(0, 0, -1);
-							posFound = newObj.PutIntoFieldStartPos(testPos);
+							posFound = newBlock.PutIntoFieldStartPos(testPos);
 
 							if (!posFound)
 							{
 								testPos = startPos + new V3Int(2, 0, 0);
-								posFound = newObj.PutIntoFieldStartPos(testPos);
+								posFound = newBlock.PutIntoFieldStartPos(testPos);
 
 								if (!posFound)
 								{
 									testPos = startPos + new V3Int(-2, 0, 0);
-									posFound = newObj.PutIntoFieldStartPos(testPos);
+									posFound = newBlock.PutIntoFieldStartPos(testPos);
 
 									if (!posFound)
 									{
 										testPos = startPos + new V3Int(0, 0, 2);
-										posFound = newObj.PutIntoFieldStartPos(testPos);
+										posFound = newBlock.PutIntoFieldStartPos(testPos);
 
 										if (!posFound)
 										{
 											testPos = startPos + new V3Int(0, 0, -2);
-											posFound = newObj.PutIntoFieldStartPos(testPos);
+											posFound = newBlock.PutIntoFieldStartPos(testPos);
 
 											if (!posFound)
 											{
@@ -166,7 +166,7 @@ namespace UI
 				}
 			}
 
-			newObj.transform.parent = GMI.BlockParent;
+			newBlock.transform.parent = GMI.BlockParent;
 
 			GMI.ArrowOn();
 			AudioPlayer.Instance.PlaySound_BlockAppear();
@@ -178,7 +178,7 @@ namespace UI
 				GMI.CountOfBlocks.text = GMI.CntOfBlocks.ToString();
 			}
 
-			GMI.currentBlock = newObj;
+			GMI.currentBlock = newBlock;
 			GMI.BlockList.Add(GMI.currentBlock);
 			GMI.SpawnShadowBlock();
 		}
